@@ -120,7 +120,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			// allows only an optional minus sign followed by digits.
 			dr2["Quantity"] = this.txtQuantity.Text;
 
-			WsRegentGeneric.CustomerGoodsPrice cPrice = _RegentGeneric.GetPriceByBatch(_GlobalRegent.ShopID, this.txtGoodsNo.Text);
+			Regent.Generic.WsRegentGeneric.CustomerGoodsPrice cPrice = _RegentGeneric.GetPriceByBatch(_GlobalRegent.ShopID, this.txtGoodsNo.Text);
 			// If no price comes back, UnitPrice is left as DBNull.
 			if (cPrice != null)
 			{
@@ -188,7 +188,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			dr2["Long"] = this.txtLong.Text;
 			dr2["Size"] = this.txtSize.Text;
 			dr2["Quantity"] = this.txtQuantity.Text;
-			WsRegentGeneric.CustomerGoodsPrice cPrice = _RegentGeneric.GetPriceByBatch(_GlobalRegent.ShopID, this.txtGoodsNo.Text);
+			Regent.Generic.WsRegentGeneric.CustomerGoodsPrice cPrice = _RegentGeneric.GetPriceByBatch(_GlobalRegent.ShopID, this.txtGoodsNo.Text);
 
 			dr2["BalancePrice"] = cPrice.BuPrice;
 			dr2["LoadinPrice"] = cPrice.BuPrice;

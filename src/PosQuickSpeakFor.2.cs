@@ -1,20 +1,19 @@
-using Dorvitec.Generic;
-using Dorvitec.Windows;
-using Dorvitec.LocalBusiness;
-using Dorvitec.Print;
+using Regent.Generic;
+using Regent.Windows;
+using Regent.LocalBusiness;
+using Regent.Print;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using System.Text.RegularExpressions;
-using Dorvitec.Report.Define;
+using Regent.Report.Define;
 using DevExpress.XtraGrid.Views.Grid;
 
 namespace Dorvitec.PosQuickSpeakFor
 {
-    public partial class PosQuickSpeakFor : Dorvitec.Windows.AreaWorkBase
+    public partial class PosQuickSpeakFor : Regent.Windows.AreaWorkBase
     {
         /// <summary>
         /// 用于自动绑定数据
@@ -39,17 +38,17 @@ namespace Dorvitec.PosQuickSpeakFor
             // again while it is online.
             if (!GenericObject.IsOffline)
             {
-                GenericObject.IsOffline = !dorvitecGeneric.CanConnected();
+                GenericObject.IsOffline = !regentGeneric.CanConnected();
             }
-            Dorvitec.Generic.WsDorvitecGeneric.Goods gg = dorvitecGeneric.GetGoods2ByDetail(this.txtGoodsID.Text.Trim(),this.lblShopID.Text.Trim(), strcolor, strlong, strsize);
-            if (dorvitecGeneric.ReturnID > 0)
+            Regent.Generic.WsRegentGeneric.Goods2 gg = regentGeneric.GetGoods2ByDetail(this.txtGoodsID.Text.Trim(),this.lblShopID.Text.Trim(), strcolor, strlong, strsize);
+            if (regentGeneric.ReturnID > 0)
             {
                 if (this.lablSale.Text == "定购")
                 {
                     // Order lines are distributed across shops or warehouses by the dialog. The
                     // line ID is passed in so the distribution rows can later be found by it when
                     // the line is cancelled.
-                    PosStockDistributed pstock = new PosStockDistributed(this._DsSpeakFor, "", gg.GoodsId.Trim(), colorstr[0], this.comLong.Text, this.comSize.Text, this.MainConsole.globalDorvitec, strID, gg.UnitPrice);
+                    PosStockDistributed pstock = new PosStockDistributed(this._DsSpeakFor, "", gg.GoodsId.Trim(), colorstr[0], this.comLong.Text, this.comSize.Text, this.MainConsole.globalRegent, strID, gg.UnitPrice);
                     DialogResult result = pstock.ShowDialog();
                     if (result == DialogResult.OK)
                     {
@@ -60,7 +59,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     {
                         CloreControl();
                         this.MainConsole.Close();
-                        Dorvitec.Generic.EventManager.OnOpenFormByTreeNodeTextEvent(PosQuickSpeakFor.ModuleName, false);
+                        Regent.Generic.EventManager.OnOpenFormByTreeNodeTextEvent(PosQuickSpeakFor.ModuleName, false);
                         return;
                     }
                     else
@@ -77,15 +76,15 @@ namespace Dorvitec.PosQuickSpeakFor
                         // The size field name is looked up from the chosen size, and the stock
                         // query uses that field name. The bill rows and the local check still use
                         // the size text as shown.
-                        string size = _DorvitecGeneric.GetSizeFieldName(goodsid, strsize);
+                        string size = regentGeneric.GetSizeFieldName(goodsid, strsize);
                         // A failed size lookup only sets the message. The stock query below still
                         // runs with whatever name came back.
-                        if (_DorvitecGeneric.ReturnID <= 0)
+                        if (regentGeneric.ReturnID <= 0)
                         {
                             isSize = GetCaption("SizeIsWrong");
                         }
                         //获取系统库存数量
-                        int stock = dorvitecModule.GetCustomerUsableStockQuantityByCustomerID(this.lblShopID.Text, goodsid, strcolor, strlong, size);
+                        int stock = regentModule.GetCustomerUsableStockQuantityByCustomerID(this.lblShopID.Text, goodsid, strcolor, strlong, size);
                         // A stock of zero or less is rejected even when the bill holds nothing
                         // yet.
                         if (stock <= 0)//商品库存数量小于0时
@@ -129,7 +128,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         }
                     }
                 }
-                this.SaleTable = (System.Data.DataTable)this.dataGridViewDorvitec1.DataSource;
+                this.SaleTable = (System.Data.DataTable)this.dataGridViewRegent1.DataSource;
                 System.Data.DataRow dr = SaleTable.NewRow();
 
                 dr["ID"] = strID;
@@ -197,12 +196,12 @@ namespace Dorvitec.PosQuickSpeakFor
                 dr["MarketPlaceDiscount"] = GetMarketPlaceDiscount(sID, shopid, gg.Reserve1, gg.Brand);
                 // The balance price is computed after discount, price and amount are set on the
                 // row, since it reads the row.
-                dr["BalancePrice"] = GetBalancePrice(dr, MainConsole.globalDorvitec.ShopID, this.strle);
+                dr["BalancePrice"] = GetBalancePrice(dr, MainConsole.globalRegent.ShopID, this.strle);
 
                 SaleTable.Rows.Add(dr);
 
 
-                this.dataGridViewDorvitec1.DataSource = SaleTable;
+                this.dataGridViewRegent1.DataSource = SaleTable;
                 // The totals are rebuilt from every row, not increased by the new line, so they
                 // stay right after rows are edited. Null amounts and null quantities are skipped.
                 RetailPrice = 0;
@@ -232,7 +231,7 @@ namespace Dorvitec.PosQuickSpeakFor
             }
             else
             {
-                string strReturnMessage = dorvitecGeneric.ReturnMessage;
+                string strReturnMessage = regentGeneric.ReturnMessage;
                 // When the service gives no message, a generic "not found" caption is shown.
                 if (strReturnMessage == "") strReturnMessage = GetCaption("isNotGoodsNO");
                 DevExpress.XtraEditors.XtraMessageBox.Show(strReturnMessage, GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -262,11 +261,11 @@ namespace Dorvitec.PosQuickSpeakFor
             // A new bill starts as an order, and the whole-bill and user-right discounts are reset
             // to their "not set" value of -1.
             this.lablSale.Text = "定购";
-            this.dataGridViewDorvitec1.LookAndFeel.SkinName = "Caramel";
+            this.dataGridViewRegent1.LookAndFeel.SkinName = "Caramel";
             this.lblVIP.Visible = false;
             this.SaleTable = new System.Data.DataTable();
             NewDataTable();
-            this.dataGridViewDorvitec1.DataSource = SaleTable;
+            this.dataGridViewRegent1.DataSource = SaleTable;
             this.labVIP.Text = "1";
             this.lblVIPCode = "";
             this.txtGoodsID.Text = "";
@@ -295,7 +294,7 @@ namespace Dorvitec.PosQuickSpeakFor
             {
                 // The barcode is normalised before the Enter check. This runs on every key press,
                 // so a throw from it shows an error even on keys other than Enter.
-                string strBARCODE = Dorvitec.Common.Utility.GetBarcodeByOption(this.txtBarCode.Text.Trim());
+                string strBARCODE = Regent.Common.Utility.GetBarcodeByOption(this.txtBarCode.Text.Trim());
 
                 if (e.KeyCode == System.Windows.Forms.Keys.Enter)
                 {
@@ -313,7 +312,7 @@ namespace Dorvitec.PosQuickSpeakFor
                                 // 1-based, so "SM 07 3" sets the third row.
                                 if (reg.IsMatch(strs[2]))
                                 {
-                                    string BuisnessMan = dictionary.GetSalesManByCustomer(strs[1].Trim(), MainConsole.globalDorvitec.ShopID);
+                                    string BuisnessMan = dictionary.GetSalesManByCustomer(strs[1].Trim(), MainConsole.globalRegent.ShopID);
                                     if (BuisnessMan != null)
                                     {
                                         this.lblBuisnessMan.Text = BuisnessMan;
@@ -346,7 +345,7 @@ namespace Dorvitec.PosQuickSpeakFor
                                     this.txtBarCode.Text = "";
                                     return;
                                 }
-                                string BuisnessMan = dictionary.GetSalesManByCustomer(strs[1].Trim(), MainConsole.globalDorvitec.ShopID);
+                                string BuisnessMan = dictionary.GetSalesManByCustomer(strs[1].Trim(), MainConsole.globalRegent.ShopID);
                                 if (BuisnessMan != null)
                                 {
                                     this.lblBuisnessMan.Text = BuisnessMan;
@@ -365,8 +364,8 @@ namespace Dorvitec.PosQuickSpeakFor
                         else
                         {
                             //系统产生的条码
-                            string strSOURCE = Dorvitec.Common.Utility.GetBarcodeByOption(this.txtBarCode.Text.Trim());
-                            if (!dorvitecGeneric.IsExistBarcode(MainConsole.globalDorvitec.UserID, strSOURCE))
+                            string strSOURCE = Regent.Common.Utility.GetBarcodeByOption(this.txtBarCode.Text.Trim());
+                            if (!regentGeneric.IsExistBarcode(MainConsole.globalRegent.UserID, strSOURCE))
                             {
                                 DevExpress.XtraEditors.XtraMessageBox.Show("该条码不存在或者没有该条码的权限", GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                 this.txtBarCode.Text = "";
@@ -374,7 +373,7 @@ namespace Dorvitec.PosQuickSpeakFor
                             }
                             // This label marks the entry as scanned rather than typed, for
                             // BarCodeBind.
-                            this.labelDorvitec6.Text = "条码";//判断是文本输入还是扫描仪扫描
+                            this.labelRegent6.Text = "条码";//判断是文本输入还是扫描仪扫描
                             BarCodeBind();
                         }
 
@@ -485,7 +484,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // A receipt is printed only when both the customer option and the local
                 // PrintSaleBill setting allow it.
                 bool blIfPrint = true;
-                blIfPrint = Dorvitec.LocalBusiness.ChannelOptions.GetCustomerValue(this.MainConsole.globalDorvitec.ShopID, "Cust_PrintSmallNote") == "1";
+                blIfPrint = Regent.LocalBusiness.ChannelOptions.GetCustomerValue(this.MainConsole.globalRegent.ShopID, "Cust_PrintSmallNote") == "1";
 
                 //判断是否需要打印
                 bool blIsPrintSaleBill = true;
@@ -493,12 +492,12 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 if (blIsPrintSaleBill && blIfPrint)
                 {
-                        ReportHelper.Operator = this.MainConsole.globalDorvitec.UserID;
+                        ReportHelper.Operator = this.MainConsole.globalRegent.UserID;
                         ReportHelper.WebUser = "001";
                         ReportHelper.WebPassword = "YOUR_PASSWORD";
-                        DataSet ds0 = dorvitecModule.GetShopSalesForSizeVertical(BillNo, WsDorvitecModule.OrderType.销售单);
+                        DataSet ds0 = regentModule.GetShopSalesForSizeVertical(BillNo, Regent.Generic.WsRegentModule.OrderType.销售单);
 
-                        ds0 = Dorvitec.Common.Utility.MergePringData(ds0);
+                        ds0 = Regent.Common.Utility.MergePringData(ds0);
 
                         // Preview mode shows one copy. Otherwise the configured count is printed,
                         // with the first copy marked as the customer copy and the rest left blank.
@@ -551,13 +550,13 @@ namespace Dorvitec.PosQuickSpeakFor
                 {
                     if (System.Windows.Forms.DialogResult.Yes == DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("deletelines"), GetCaption("NoticeMessage"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk))
                     {
-                        Dorvitec.GenericBusiness.Utility.WriteSysLog(this.MainConsole.globalDorvitec.UserID, ModuleName, "取消单行记录", "", "");
+                        Regent.GenericBusiness.Utility.WriteSysLog(this.MainConsole.globalRegent.UserID, ModuleName, "取消单行记录", "", "");
                         // Cancelling an order line must also remove the distribution rows stored
                         // under its ID in the Customer and Warehouse tables. Otherwise the saved
                         // order would keep stock for a deleted line.
                         if (this.gridView1.GetRowCellValue(this.gridView1.FocusedRowHandle, "lSale").ToString().Trim() == "定购")
                         {
-                            string sID = Dorvitec.Generic.GenericObject.ConvertToString(this.gridView1.GetRowCellValue(this.gridView1.FocusedRowHandle, "ID"));
+                            string sID = Regent.Generic.GenericObject.ConvertToString(this.gridView1.GetRowCellValue(this.gridView1.FocusedRowHandle, "ID"));
                             DataRow[] drsCust = this._DsSpeakFor.Tables["Customer"].Select("id = '" + sID + "'");
                             foreach (DataRow drCust in drsCust)
                             {
@@ -587,7 +586,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 {
                     if (System.Windows.Forms.DialogResult.Yes == DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("QuXiaoDan"), GetCaption("NoticeMessage"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk))
                     {
-                        Dorvitec.GenericBusiness.Utility.WriteSysLog(this.MainConsole.globalDorvitec.UserID, ModuleName, "取消单据", "", "");
+                        Regent.GenericBusiness.Utility.WriteSysLog(this.MainConsole.globalRegent.UserID, ModuleName, "取消单据", "", "");
                         NeswControl();
                     }
                 }
@@ -638,7 +637,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         // zero.
                         this.gridView1.SetRowCellValue(i, "Amount", Math.Round((Convert.ToDecimal(this.gridView1.GetRowCellValue(i, "RetailPriceUP")) * Convert.ToDecimal(this.gridView1.GetRowCellValue(i, "Quantity"))), 2, MidpointRounding.AwayFromZero));
 
-                        dsa = GetBalancePrice(this.gridView1.GetDataRow(i), MainConsole.globalDorvitec.ShopID, this.gridView1.GetRowCellValue(i, "lSale").ToString().Trim());
+                        dsa = GetBalancePrice(this.gridView1.GetDataRow(i), MainConsole.globalRegent.ShopID, this.gridView1.GetRowCellValue(i, "lSale").ToString().Trim());
                         dsa = Math.Round(dsa, 2, MidpointRounding.AwayFromZero);
                         this.gridView1.SetRowCellValue(i, "BalancePrice", dsa);
                     }
@@ -661,7 +660,7 @@ namespace Dorvitec.PosQuickSpeakFor
         public void sHangsList(string NumbID) //挂单
         {
             //写入XML文件
-            if (Dorvitec.PosOne.HangsListXML.WriteXmlToFile((System.Data.DataTable)this.dataGridViewDorvitec1.DataSource, NumbID, this.MainConsole.globalDorvitec.ShopID, this.lblVIPCode, this.Discount, this.txtPosRemark.Text, this.MainConsole.globalDorvitec.UserID, this.txtTotalAmount.Text.Trim()))
+            if (Regent.PosOne.HangsListXML.WriteXmlToFile((System.Data.DataTable)this.dataGridViewRegent1.DataSource, NumbID, this.MainConsole.globalRegent.ShopID, this.lblVIPCode, this.Discount, this.txtPosRemark.Text, this.MainConsole.globalRegent.UserID, this.txtTotalAmount.Text.Trim()))
             {
                 DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("GuaDanCheng"), GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 NeswControl();
@@ -678,9 +677,9 @@ namespace Dorvitec.PosQuickSpeakFor
         public void eHangsList(System.Data.DataSet ds, string NumbID)
         {
             // A parked bill is stored as tables named with the bill number plus "01" for its lines
-            // and "02" for the check. Table index 1 holds the header fields.
+            // and "02" for its header fields.
             System.Data.DataTable dtBill = ds.Tables[NumbID + "01"];
-            this.dataGridViewDorvitec1.DataSource = dtBill;
+            this.dataGridViewRegent1.DataSource = dtBill;
             this.lblBuisnessMan.Text = "";
             // A recalled bill always comes back as a normal sale, whatever type it was parked
             // with.
@@ -694,20 +693,20 @@ namespace Dorvitec.PosQuickSpeakFor
             }
             this.txtQuantity.Text = i.ToString();
             System.Data.DataTable dtcheck = ds.Tables[NumbID + "02"];
-            if (ds.Tables[1].Rows[0]["VIP卡号"].ToString().Trim() != "")
+            if (dtcheck.Rows[0]["VIP卡号"].ToString().Trim() != "")
             {
                 this.lblVIP.Visible = true;
             }
-            this.txtTotalAmount.Text = ds.Tables[1].Rows[0]["总金额"].ToString().Trim();
-            this.labVIP.Text = ds.Tables[1].Rows[0]["折扣"].ToString().Trim();
-            this.lblVIPCode = ds.Tables[1].Rows[0]["VIP卡号"].ToString().Trim();
+            this.txtTotalAmount.Text = dtcheck.Rows[0]["总金额"].ToString().Trim();
+            this.labVIP.Text = dtcheck.Rows[0]["折扣"].ToString().Trim();
+            this.lblVIPCode = dtcheck.Rows[0]["VIP卡号"].ToString().Trim();
             // This reads the first line, so a parked bill with no lines throws here.
             this.lblBuisnessMan.Text = dtBill.Rows[0]["BuisnessMan"].ToString().Trim();
             // The recalled bill's tables are removed and the rest is written back, so each parked
             // bill can be recalled only once.
             ds.Tables.Remove(NumbID + "01");
             ds.Tables.Remove(NumbID + "02");
-            Dorvitec.PosOne.HangsListXML.WriteXmlFile(ds);
+            Regent.PosOne.HangsListXML.WriteXmlFile(ds);
         }
 
         /// <summary>
@@ -715,13 +714,13 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         private void ClearZeroQauntity()
         {
-            if (this.dataGridViewDorvitec1.DataSource != null)
+            if (this.dataGridViewRegent1.DataSource != null)
             {
                 // Only a DataTable source is cleaned; any other type of data source is left as it
                 // is.
-                if (this.dataGridViewDorvitec1.DataSource.GetType().Equals(typeof(System.Data.DataTable)))
+                if (this.dataGridViewRegent1.DataSource.GetType().Equals(typeof(System.Data.DataTable)))
                 {
-                    System.Data.DataTable dt = (System.Data.DataTable)this.dataGridViewDorvitec1.DataSource;
+                    System.Data.DataTable dt = (System.Data.DataTable)this.dataGridViewRegent1.DataSource;
                     // Rows to delete are gathered first and removed afterwards. Removing rows
                     // while the foreach runs would throw.
                     DataRow[] foundRows = new DataRow[0];

@@ -9,8 +9,6 @@ using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Views.Layout;
 using DevExpress.XtraGrid.Views.Base;
 
 using Regent.Common;
@@ -18,8 +16,6 @@ using Regent.Windows;
 using Regent.Generic;
 using Regent.GenericBusiness;
 using Regent.PosOne;
-using Regent.Pos;
-using Regent.Vip;
 using Regent.LocalBusiness;
 
 namespace Dorvitec.PosQuickSpeakFor
@@ -447,9 +443,9 @@ namespace Dorvitec.PosQuickSpeakFor
                             string GoodsSize = gridView1.GetRowCellValue(row, "GoodsSize").ToString();
                             // The size has to map to a size column for this goods item, and
                             // ReturnID <= 0 means it did not.
-                            string FiledName = _RegentGeneric.GetSizeFieldName(GoodsSid, GoodsSize);
+                            string FiledName = regentGeneric.GetSizeFieldName(GoodsSid, GoodsSize);
 
-                            if (_RegentGeneric.ReturnID <= 0)
+                            if (regentGeneric.ReturnID <= 0)
                             {
                                 e.ErrorText = GetCaption("SizeIsWrong");
                                 e.Valid = false;
@@ -541,7 +537,7 @@ namespace Dorvitec.PosQuickSpeakFor
             // validity is returned without changing it.
             if (regentModule.ReturnID < 0)
             {
-                MessageBox.Show(ShopSalesSpeakFor.ReturnMessage, GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                MessageBox.Show(regentModule.ReturnMessage, GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return e.Valid;
             }
 
@@ -601,7 +597,7 @@ namespace Dorvitec.PosQuickSpeakFor
             // The customer record is read once and cached for later edits.
             if (_CurrCustomerInfo == null)
             {
-                _CurrCustomerInfo = _RegentGeneric.GetCustomer(lblShopID.Text);
+                _CurrCustomerInfo = regentGeneric.GetCustomer(lblShopID.Text);
             }
             if (_CurrCustomerInfo != null)
             {

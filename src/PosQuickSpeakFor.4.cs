@@ -7,10 +7,10 @@ using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
-using Dorvitec.Common;
-using Dorvitec.Generic;
-using Dorvitec.PosOne;
-using Dorvitec.Windows;
+using Regent.Common;
+using Regent.Generic;
+using Regent.PosOne;
+using Regent.Windows;
 namespace Dorvitec.PosQuickSpeakFor
 {
     public partial class PosQuickSpeakFor : AreaWorkBase
@@ -59,7 +59,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 bool isExist = true;
 
                 //上传结账记录
-                DataTable dtBalance = this._LocalPosDayBalance.GetPosDayBalanceDateDataTable(this.MainConsole.globalDorvitec.ShopID);
+                DataTable dtBalance = this._LocalPosDayBalance.GetPosDayBalanceDateDataTable(this.MainConsole.globalRegent.ShopID);
                 DataRow curBalanceRow = null;
                 for (int i = 0; i < dtBalance.Rows.Count; i++)
                 {
@@ -68,17 +68,17 @@ namespace Dorvitec.PosQuickSpeakFor
                     // A closing date already marked as dealt with is only deleted locally. An
                     // undealt date is sent first and deleted only when the server returns a
                     // non-negative ReturnID, so a failed send is retried on the next run.
-                    if (!this._LocalPosDayBalance.IsDealed(this.MainConsole.globalDorvitec.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"])))
+                    if (!this._LocalPosDayBalance.IsDealed(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"])))
                     {
-                        this.dorvitecGeneric.WritePosBalanceDate2(this.MainConsole.globalDorvitec.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]), GenericObject.ConvertToDecimal(curBalanceRow["ReserveMoney"]));
-                        if (this.dorvitecGeneric.ReturnID >= 0)
+                        regentGeneric.WritePosBalanceDate2(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]), GenericObject.ConvertToDecimal(curBalanceRow["ReserveMoney"]));
+                        if (regentGeneric.ReturnID >= 0)
                         {
-                            this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalDorvitec.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
+                            this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
                         }
                     }
                     else
                     {
-                        this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalDorvitec.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
+                        this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
                     }
 
                 }
@@ -86,21 +86,21 @@ namespace Dorvitec.PosQuickSpeakFor
                 // After local closing dates are pushed, the server's current closing date is
                 // written back locally and marked as dealt with. The next run will therefore
                 // delete it without sending it again.
-                DateTime balanceDate = this.dorvitecGeneric.GetPosBalaceDate(this.MainConsole.globalDorvitec.ShopID);
-                if (this.dorvitecGeneric.ReturnID >= 0)
+                DateTime balanceDate = regentGeneric.GetPosBalaceDate(this.MainConsole.globalRegent.ShopID);
+                if (regentGeneric.ReturnID >= 0)
                 {
                     // DateTime.MinValue means the server has no closing date, so nothing is stored
                     // locally.
                     if (!balanceDate.Equals(DateTime.MinValue))
                     {
-                        this._LocalPosDayBalance.WritePosDayBalanceDate(this.MainConsole.globalDorvitec.ShopID, balanceDate);
-                        this._LocalPosDayBalance.DealPosDayBalance(this.MainConsole.globalDorvitec.ShopID, balanceDate);
+                        this._LocalPosDayBalance.WritePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, balanceDate);
+                        this._LocalPosDayBalance.DealPosDayBalance(this.MainConsole.globalRegent.ShopID, balanceDate);
                     }
                 }
 
                 if (curLocalCheckID.ToString() == "")
                 {
-                    dtBalanceDate = this._LocalCheck.GetToDealCheckList(this.MainConsole.globalDorvitec.ShopID);
+                    dtBalanceDate = this._LocalCheck.GetToDealCheckList(this.MainConsole.globalRegent.ShopID);
                 }
                 else
                 {
@@ -127,13 +127,13 @@ namespace Dorvitec.PosQuickSpeakFor
 
                         // The option IsSaveToTempTable selects which server-side duplicate check
                         // is used. The same choice is repeated after the upload.
-                        if (this.dorvitecGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
+                        if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
                         {
-                            isExist = this.dorvitecModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
+                            isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
                         }
                         else
                         {
-                            isExist = this.dorvitecModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
+                            isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
                         }
 
                         // A manual number that already exists on the server is treated as
@@ -151,8 +151,8 @@ namespace Dorvitec.PosQuickSpeakFor
                             {
                                 // In temp-table mode the upload always goes ahead. Otherwise it
                                 // goes ahead only while the "Check" lock is not held.
-                                if (this.dorvitecGeneric.GetOptions("IsSaveToTempTable").Trim() == "1" ||
-                                    (this.dorvitecGeneric.GetOptions("IsSaveToTempTable").Trim() != "1" && !this.dorvitecGeneric.IsLocked("Check")))
+                                if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1" ||
+                                    (regentGeneric.GetOptions("IsSaveToTempTable").Trim() != "1" && !regentGeneric.IsLocked("Check")))
                                 {
                                     IsSuccess = ShopSalesSpeakFor.Business2(dtCheckDetail, dtPayment, row, dtTokenCoil, dtVipAmount, this._DsSpeakFor);
                                     // Only these two result strings count as failure. The loop
@@ -169,13 +169,13 @@ namespace Dorvitec.PosQuickSpeakFor
                                     // The receipt is marked as dealt with only after the server
                                     // confirms that the manual number now exists, not because the
                                     // call returned.
-                                    if (this.dorvitecGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
+                                    if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
                                     {
-                                        isExist = this.dorvitecModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
+                                        isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
                                     }
                                     else
                                     {
-                                        isExist = this.dorvitecModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
+                                        isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
                                     }
                                     if (isExist)
                                     {
@@ -220,7 +220,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         private DataTable CalDetailIntegral(decimal discountAmount, bool isPromo, decimal integralExchangeAmount, decimal integralRate)
         {
-            DataTable tmpGoods = ((DataTable)this.dataGridViewDorvitec1.DataSource).Copy();
+            DataTable tmpGoods = ((DataTable)this.dataGridViewRegent1.DataSource).Copy();
             // Lines are visited in descending Discount order through DefaultView, so the
             // points-exchange amount is taken from the highest-discount lines first.
             tmpGoods.DefaultView.Sort = "Discount DESC";
@@ -267,11 +267,11 @@ namespace Dorvitec.PosQuickSpeakFor
                 // the rate lookup and do not take any of the exchange amount.
                 if (GenericObject.ConvertToString(curRow["lSale"]).Trim() == "换购")
                 {
-                    curExchangeIntegral = dorvitecGeneric.GetRedemptionIntegral(GenericObject.ConvertToString(curRow["GoodsId"]));
+                    curExchangeIntegral = regentGeneric.GetRedemptionIntegral(GenericObject.ConvertToString(curRow["GoodsId"]));
                     curRow["Integral"] = -curExchangeIntegral;
                     continue;
                 }
-                DataSet dsIntegral = this.dorvitecModule.GetIntegralByVipIntegralSet(this.lblVIPCode, this.MainConsole.globalDorvitec.ShopID, Convert.ToDateTime(this.MainConsole.globalDorvitec.ShopDate), curRow["GoodsID"].ToString());
+                DataSet dsIntegral = this.regentModule.GetIntegralByVipIntegralSet(this.lblVIPCode, this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(this.MainConsole.globalRegent.ShopDate), curRow["GoodsID"].ToString());
                 // A matching VIP integral-set row takes priority and gives both the base and the
                 // multiple. Otherwise the per-check lookup supplies the base, and the multiple
                 // carried over from the previous line is reused (1 on the first line).
@@ -282,7 +282,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 }
                 else
                 {
-                    curIntegral = this.dorvitecModule.GetVipIntegralByCheck(Convert.ToDateTime(this.MainConsole.globalDorvitec.ShopDate), this.MainConsole.globalDorvitec.ShopID, this.lblVIPCode, curRow["GoodsID"].ToString(), curRow["ColorID"].ToString(),
+                    curIntegral = this.regentModule.GetVipIntegralByCheck(Convert.ToDateTime(this.MainConsole.globalRegent.ShopDate), this.MainConsole.globalRegent.ShopID, this.lblVIPCode, curRow["GoodsID"].ToString(), curRow["ColorID"].ToString(),
                         curRow["GoodsLong"].ToString(), curRow["GoodsSize"].ToString(), GenericObject.ConvertToDecimal(curRow["RetailPriceUP"]), curDiscount, isPromo);
                 }
 
@@ -343,17 +343,17 @@ namespace Dorvitec.PosQuickSpeakFor
         {
             try
             {
-                PosCheck curPosCheck = (PosOne.PosCheck)obj;
+                PosCheck curPosCheck = (Regent.PosOne.PosCheck)obj;
 
-                if (!this.dorvitecGeneric.IsLocked("Check"))
+                if (!regentGeneric.IsLocked("Check"))
                 {
-                    Baocun = ShopSalesSpeakFor.Business2(this.DtDetail, curPosCheck.dt, this.MainConsole.globalDorvitec.ShopID, this.txtPosRemark.Text,
-                        this.MainConsole.globalDorvitec.UserID, this.lblVIPCode, curPosCheck.cheng, curPosCheck.Tokdt, this.MainConsole.globalDorvitec.UserShift, curPosCheck.dataTableVipPayment, this.MainConsole.globalDorvitec.Machine,
+                    Baocun = ShopSalesSpeakFor.Business2(this.DtDetail, curPosCheck.dt, this.MainConsole.globalRegent.ShopID, this.txtPosRemark.Text,
+                        this.MainConsole.globalRegent.UserID, this.lblVIPCode, curPosCheck.cheng, curPosCheck.Tokdt, this.MainConsole.globalRegent.UserShift, curPosCheck.dataTableVipPayment, this.MainConsole.globalRegent.Machine,
                         this._CheckDateTime.AddDays(-1), "", this._DsSpeakFor, curPosCheck.IntegralExchange);
 
-                    if (Dorvitec.Common.Utility.IsUserVipIntetral(this.lblVIPCode))
+                    if (Regent.Common.Utility.IsUserVipIntetral(this.lblVIPCode))
                     {
-                        Dorvitec.Generic.WsDorvitecGeneric.CustomerVip curVip = this.dorvitecGeneric.GetCustomerVip(this.lblVIPCode);
+                        Regent.Generic.WsRegentGeneric.CustomerVip curVip = regentGeneric.GetCustomerVip(this.lblVIPCode);
                         if (curVip != null)
                         {
                             // Compares the grade saved before the sale with the grade after it,
@@ -407,7 +407,7 @@ namespace Dorvitec.PosQuickSpeakFor
             this._SaleStatusList.Add(obj);
 
             obj = new SaleObject();
-            if (this.MainConsole.globalDorvitec.RightListObject.IsHaveModuleRight("SwitchPresent") == true)
+            if (this.MainConsole.globalRegent.RightListObject.IsHaveModuleRight("SwitchPresent") == true)
             {
                 //赠送
                 obj.SaleType = "赠送";
@@ -425,7 +425,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
             obj = new SaleObject();
             // SwitchBack adds all four return types as one group.
-            if (this.MainConsole.globalDorvitec.RightListObject.IsHaveModuleRight("SwitchBack") == true)
+            if (this.MainConsole.globalRegent.RightListObject.IsHaveModuleRight("SwitchBack") == true)
             {
                 //团退
                 obj.SaleType = "团退";
@@ -473,7 +473,7 @@ namespace Dorvitec.PosQuickSpeakFor
             if (MessageBox.Show("是否退出并返回到正常POS销售界面?", "",MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 this.MainConsole.Close();
-                EventManager.OnOpenFormByTreeNodeTextEvent(this.ModuleName, true);
+                EventManager.OnOpenFormByTreeNodeTextEvent(ModuleName, true);
             }
             else
             {
@@ -504,7 +504,7 @@ namespace Dorvitec.PosQuickSpeakFor
             obj = (SaleObject)this._SaleStatusList[nextIndex];
             strle = obj.SaleType;
             this.lablSale.Text = obj.SaleTypeName;
-            this.dataGridViewDorvitec1.LookAndFeel.SkinName = obj.GridStyle;
+            this.dataGridViewRegent1.LookAndFeel.SkinName = obj.GridStyle;
         }
 
 
@@ -553,7 +553,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         return;
                     }
 
-                    PosDayBalance PDB = new PosDayBalance(MainConsole.globalDorvitec);
+                    PosDayBalance PDB = new PosDayBalance(MainConsole.globalRegent);
                     DialogResult tag = PDB.ShowDialog();
                     if (DialogResult.No == tag)
                     {
@@ -564,7 +564,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 if (e.KeyCode.ToString() == "F5")
                 {
-                    PosClear PC = new PosClear(this.MainConsole.globalDorvitec.LanguageID);
+                    PosClear PC = new PosClear(this.MainConsole.globalRegent.LanguageID);
                     DialogResult result = PC.ShowDialog();
                     // Cancel does nothing. No clears with mode 1, and any other result clears with
                     // mode 2.
@@ -592,8 +592,8 @@ namespace Dorvitec.PosQuickSpeakFor
                 if (e.KeyCode.ToString() == "F11")
                 {
                     // F11 switches between barcode entry and goods/colour/length/size entry. The
-                    // visibility of labelDorvitec11 is what records which mode is active.
-                    if (!this.labelDorvitec11.Visible)
+                    // visibility of labelRegent11 is what records which mode is active.
+                    if (!this.labelRegent11.Visible)
                     {
                         this.txtBarCode.Visible = true;
                         this.txtGoodsID.Visible = false;
@@ -601,11 +601,11 @@ namespace Dorvitec.PosQuickSpeakFor
                         this.comColor.Visible = false;
                         this.comLong.Visible = false;
                         this.comSize.Visible = false;
-                        this.labelDorvitec11.Visible = true;
-                        this.labelDorvitec15.Visible = false;
-                        this.labelDorvitec16.Visible = false;
-                        this.labelDorvitec17.Visible = false;
-                        this.labelDorvitec18.Visible = false;
+                        this.labelRegent11.Visible = true;
+                        this.labelRegent15.Visible = false;
+                        this.labelRegent16.Visible = false;
+                        this.labelRegent17.Visible = false;
+                        this.labelRegent18.Visible = false;
 
                         this.txtBarCode.Focus();
                         this.txtGoodsID.Text = "";
@@ -624,11 +624,11 @@ namespace Dorvitec.PosQuickSpeakFor
                         this.comColor.Visible = true;
                         this.comLong.Visible = true;
                         this.comSize.Visible = true;
-                        this.labelDorvitec11.Visible = false;
-                        this.labelDorvitec15.Visible = true;
-                        this.labelDorvitec16.Visible = true;
-                        this.labelDorvitec17.Visible = true;
-                        this.labelDorvitec18.Visible = true;
+                        this.labelRegent11.Visible = false;
+                        this.labelRegent15.Visible = true;
+                        this.labelRegent16.Visible = true;
+                        this.labelRegent17.Visible = true;
+                        this.labelRegent18.Visible = true;
 
                         this.txtGoodsID.Focus();
                         this.txtGoodsID.Text = "";
@@ -642,11 +642,11 @@ namespace Dorvitec.PosQuickSpeakFor
                 }
                 if (e.KeyCode.ToString() == "F10")
                 {
-                    if (!this.labelDorvitec8.Enabled) return;
+                    if (!this.labelRegent8.Enabled) return;
 
-                    PrintBill PB = new PosOne.PrintBill(this.MainConsole.globalDorvitec);
-                    PB.UserID = this.MainConsole.globalDorvitec.UserID;
-                    PB.ShopID = this.MainConsole.globalDorvitec.ShopID;
+                    PrintBill PB = new Regent.PosOne.PrintBill(this.MainConsole.globalRegent);
+                    PB.UserID = this.MainConsole.globalRegent.UserID;
+                    PB.ShopID = this.MainConsole.globalRegent.ShopID;
                     PB.ShowInTaskbar = false;
                     PB.ShowDialog();
                 }
@@ -665,7 +665,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     // state controls access to the shortcut.
                     if (!this.lblCtrl0.Enabled) return;
                     this.OnOpenWork();
-                    Dorvitec.PosOne.FormLock curForm = new Dorvitec.PosOne.FormLock(this.MainConsole.globalDorvitec.LanguageID, this.MainConsole.globalDorvitec.UserID);
+                    Regent.PosOne.FormLock curForm = new Regent.PosOne.FormLock(this.MainConsole.globalRegent.LanguageID, this.MainConsole.globalRegent.UserID);
                     curForm.ShowDialog();
                 }
                 if (e.Control && e.KeyCode == Keys.M)
@@ -676,7 +676,7 @@ namespace Dorvitec.PosQuickSpeakFor
 						//当前是离线状态，无法使用Web Service
 						return;
 					}
-					Dorvitec.PosOne.FormModifyPwd curForm = new Dorvitec.PosOne.FormModifyPwd(this.MainConsole.globalDorvitec.LanguageID, this.MainConsole.globalDorvitec.UserID);
+					Regent.PosOne.FormModifyPwd curForm = new Regent.PosOne.FormModifyPwd(this.MainConsole.globalRegent.LanguageID, this.MainConsole.globalRegent.UserID);
                     curForm.ShowDialog();
                 }
                 if (e.Control && (e.KeyCode == Keys.D1 || e.KeyCode == Keys.NumPad1))
@@ -701,26 +701,26 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         private void ControlName()
         {
-            this.props = this.dorvitecGeneric.GetLocaleString("Pos", this.MainConsole.globalDorvitec.LanguageID);
-            foreach (Dorvitec.Generic.WsDorvitecGeneric.Property prop in this.props)
+            this.props = regentGeneric.GetLocaleString("Pos", this.MainConsole.globalRegent.LanguageID);
+            foreach (Regent.Generic.WsRegentGeneric.Property prop in this.props)
             {
-                if ((prop.key).ToString() == "labelDorvitec1") this.labelDorvitec1.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec2") this.labelDorvitec2.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec5") this.labelDorvitec5.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec7") this.labelDorvitec7.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec9") this.labelDorvitec9.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec11") this.labelDorvitec11.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec12") this.labelDorvitec12.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec13") this.labelDorvitec13.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec15") this.labelDorvitec15.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec16") this.labelDorvitec16.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec17") this.labelDorvitec17.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec18") this.labelDorvitec18.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec1") this.labelRegent1.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec2") this.labelRegent2.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec5") this.labelRegent5.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec7") this.labelRegent7.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec9") this.labelRegent9.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec11") this.labelRegent11.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec12") this.labelRegent12.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec13") this.labelRegent13.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec15") this.labelRegent15.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec16") this.labelRegent16.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec17") this.labelRegent17.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "labelDorvitec18") this.labelRegent18.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "lblVIP") this.lblVIP.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "labFkes") this.labFkes.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "Ctrl0") this.lblCtrl0.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "CtrlM") this.lblCtrlM.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "RePrint") this.labelDorvitec8.Text = (prop.value).ToString();
+                if ((prop.key).ToString() == "RePrint") this.labelRegent8.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "lblPosRemark") this.lblPosRemark.Text = (prop.value).ToString();
                 if ((prop.key).ToString() == "lblManualIDCaption") this.lblManualIDCaption.Text = (prop.value).ToString();
             }
@@ -728,7 +728,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
         private void SetAccessRight()
         {
-            this.labelDorvitec8.Enabled = this.MainConsole.globalDorvitec.RightListObject.IsHaveModuleRight("RePrintPosBill");
+            this.labelRegent8.Enabled = this.MainConsole.globalRegent.RightListObject.IsHaveModuleRight("RePrintPosBill");
         }
 
         /// <summary>
@@ -738,9 +738,9 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         private void SetTimer()
         {
-            string downloadGoodsDataTime = this.dorvitecGeneric.GetOptions("DownloadGoodsDataTime");
-            string uploadCheckDataTime = this.dorvitecGeneric.GetOptions("UploadCheckDataTime");
-            string checkOfflineIntervalTime = this.dorvitecGeneric.GetOptions("CheckOfflineIntervalTime");
+            string downloadGoodsDataTime = regentGeneric.GetOptions("DownloadGoodsDataTime");
+            string uploadCheckDataTime = regentGeneric.GetOptions("UploadCheckDataTime");
+            string checkOfflineIntervalTime = regentGeneric.GetOptions("CheckOfflineIntervalTime");
             if (downloadGoodsDataTime.Trim() == "") downloadGoodsDataTime = "2";
             if (uploadCheckDataTime.Trim() == "") uploadCheckDataTime = "10";
             if (checkOfflineIntervalTime.Trim() == "") checkOfflineIntervalTime = "30";
@@ -758,8 +758,8 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 this.SetAccessRight();
 
-                this.NotViewAndPrint = this.dorvitecGeneric.GetOptions("NotViewAndPrint");
-                this.PosPrintView = this.dorvitecGeneric.GetOptions("PosPrintView");
+                this.NotViewAndPrint = regentGeneric.GetOptions("NotViewAndPrint");
+                this.PosPrintView = regentGeneric.GetOptions("PosPrintView");
 
                 this.InitSaleStatusList();
 
@@ -780,18 +780,18 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 this.gridView1.Columns.ColumnByFieldName("MarketPlaceDiscount").Visible = false;
 
-                bool showBalancePrice = this.dorvitecGeneric.GetOptions("PosShowBalancePrice").Trim() == "1";
+                bool showBalancePrice = regentGeneric.GetOptions("PosShowBalancePrice").Trim() == "1";
                 DevExpress.XtraGrid.Columns.GridColumn gridPriceColumn = this.gridView1.Columns.ColumnByFieldName("BalancePrice");
                 gridPriceColumn.Visible = showBalancePrice;
 
                 //是否可以显示单价
-                this.gridView1.Columns.ColumnByFieldName("UnitPrice").Visible=this.MainConsole.globalDorvitec.RightListObject.IsHaveModuleRight("ShowDpPrice") &&      !(this.dorvitecGeneric.GetOptions("NotShowDpPrice").Trim() == "1");
+                this.gridView1.Columns.ColumnByFieldName("UnitPrice").Visible=this.MainConsole.globalRegent.RightListObject.IsHaveModuleRight("ShowDpPrice") &&      !(regentGeneric.GetOptions("NotShowDpPrice").Trim() == "1");
 
                 this.SetGridDisplayFormat();
 
                 this.txtBarCode.Focus();
 
-                string localKeepDays = this.dorvitecGeneric.GetOptions("LocalDataKeepDays");
+                string localKeepDays = regentGeneric.GetOptions("LocalDataKeepDays");
                 // Dealt-with local receipts older than the server date minus this many days are
                 // purged, with 5 days used when the option is empty. For example, a server date of
                 // the 10th with 5 days purges receipts dated before the 5th.
@@ -800,7 +800,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 {
                     numLocalKeepDays = GenericObject.ConvertToInt(localKeepDays);
                 }
-                DateTime serverDate = this.dorvitecGeneric.GetServerDate();
+                DateTime serverDate = regentGeneric.GetServerDate();
                 this._LocalCheck.DeleteDealedCheck(serverDate.AddDays(0 - numLocalKeepDays).Date);
             }
             catch (Exception ex)
@@ -854,14 +854,14 @@ namespace Dorvitec.PosQuickSpeakFor
             return blResult;
         }
 
-        private void panelDorvitec4_DoubleClick(object sender, EventArgs e)
+        private void panelRegent4_DoubleClick(object sender, EventArgs e)
         {
             // Double-clicking these controls sends the shortcut key, so they follow the same path
             // as KeyDownFromConsole.
             SendKeys.Send("{F12}");
         }
 
-        private void labelDorvitec14_DoubleClick(object sender, EventArgs e)
+        private void labelRegent14_DoubleClick(object sender, EventArgs e)
         {
             SendKeys.Send("{F12}");
         }
@@ -876,7 +876,7 @@ namespace Dorvitec.PosQuickSpeakFor
             SendKeys.Send("{F11}");
         }
 
-        private void labelDorvitec8_DoubleClick(object sender, EventArgs e)
+        private void labelRegent8_DoubleClick(object sender, EventArgs e)
         {
             SendKeys.Send("{F10}");
         }

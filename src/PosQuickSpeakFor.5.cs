@@ -4,19 +4,15 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
-using RegentPrint.Print;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 
 using Regent.Common;
 using Regent.Generic;
 using Regent.GenericBusiness;
 using Regent.Windows;
-using Regent.Pos;
 using Regent.Report;
 using Regent.Report.Define;
 using Regent.PosOne;
-using Regent.PosSpeakFor;
 using ScreenKeyboard;
 using System.Collections.Generic;
 using Regent.LocalBusiness;
@@ -430,7 +426,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // cannot be loaded shows a separate message.
                 if (FormGoodsPicture.ShowPicture(strFilePath))
                 {
-                    GenericBusiness.Utility.WriteSysLog(base.MainConsole.globalRegent.UserID, ModuleName, "查看货品图片", "", strGoodsId);
+                    Regent.GenericBusiness.Utility.WriteSysLog(base.MainConsole.globalRegent.UserID, ModuleName, "查看货品图片", "", strGoodsId);
                     FormGoodsPicture.ShowDialog();
                 }
                 else

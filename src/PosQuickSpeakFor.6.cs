@@ -4,7 +4,6 @@ using System.Data;
 using Regent.Windows;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraEditors;
-using Regent.CommonBusiness;
 using Regent.PosOne;
 using System.Data.OleDb;
 

@@ -4,22 +4,16 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Repository;
 
 using Regent.Common;
 using Regent.Print;
 using Regent.Report.Define;
-using Regent._Torvoza.EipBusinessCommon;
 using Regent.PosOne;
 using Regent.LocalBusiness;
 using System.Windows;
 using Regent.Windows;
-using Regent.Decoration;
-using Regent.Decoration.Function;
-using Regent.Controls;
-using Regent.Controls.Input;
 
 namespace Dorvitec.PosQuickSpeakFor
 {

@@ -11,8 +11,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Base;
 using Regent.Generic;
 using Regent.Generic.WsRegentGeneric;
-using Regent.Business;
-using Regent.Generic.SqlServer;
 using Regent.LocalBusiness;
 using Regent.Print;
 using Regent.Windows;
@@ -551,9 +549,9 @@ namespace Dorvitec.PosQuickSpeakFor
                         string varityID = goodsObj.ColorId.ToString().Trim();
                         string long1 = goodsObj.GoodsLong.ToString();
                         string size = goodsObj.GoodsSize.ToString();
-                        string sizeFieldName = _RegentGeneric.GetSizeFieldName(goodsID, size);
+                        string sizeFieldName = regentGeneric.GetSizeFieldName(goodsID, size);
 
-                        if (_RegentGeneric.ReturnID <= 0)
+                        if (regentGeneric.ReturnID <= 0)
                         {
                             msg = this.GetCaption("SizeIsWrong");
                         }
@@ -674,12 +672,12 @@ namespace Dorvitec.PosQuickSpeakFor
                 row["BuisnessMan"] = this.lblBuisnessMan.Text;
 
                 //获取活动折扣
-                string goodsID = goodsObj.GoodsId.ToString().Trim();
+                string goodsNo = goodsObj.GoodsId.ToString().Trim();
                 string shopID = this.lblShopID.Text.Trim();
                 // GetMarketPlaceDiscount throws when the service reports failure. The row has not
                 // been added yet, so the bill is left unchanged and the exception leaves this
                 // method.
-                row["MarketPlaceDiscount"] = GetMarketPlaceDiscount(goodsID, shopID, goodsObj.Reserve1, goodsObj.Brand);
+                row["MarketPlaceDiscount"] = GetMarketPlaceDiscount(goodsNo, shopID, goodsObj.Reserve1, goodsObj.Brand);
                 //获取实际结算价
                 row["BalancePrice"] = GetBalancePrice(row, MainConsole.globalRegent.ShopID,strle);
 

@@ -545,7 +545,7 @@ namespace Dorvitec.PosQuickSpeakFor
             drD["Long"] = this._GoodsLong;
             drD["Size"] = this._Size;
             drD["Quantity"] = quantity;
-            Regent.Generic.WsRegentGeneric.CustomerGoodsPrice Cgprice = _RegentGeneric.GetPriceByBatch(this._GlobalRegent.ShopID, this._GoodsNo);
+            Regent.Generic.WsRegentGeneric.CustomerGoodsPrice Cgprice = regentGeneric.GetPriceByBatch(this._GlobalRegent.ShopID, this._GoodsNo);
             drD["BalancePrice"] = Cgprice.BuPrice;
             drD["LoadinPrice"] = Cgprice.BuPrice;
             // Discount is the load-in price over _DpPrice, so 60 over 100 gives 0.6. A zero
