@@ -144,14 +144,5 @@ namespace Dorvitec.PosQuickSpeakFor
             _IsOffline = isOffline;
             RefreshButtons();
         }
-
-        /// <summary>
-        /// 按按钮名取按钮（测试和主控台用）。
-        /// </summary>
-        public ButtonRegent GetButton(string buttonName)
-        {
-            ButtonRegent button;
-            return _Buttons.TryGetValue(buttonName, out button) ? button : null;
-        }
     }
 }

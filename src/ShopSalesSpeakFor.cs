@@ -179,7 +179,7 @@ namespace Dorvitec.PosQuickSpeakFor
         {
             try
             {
-                if (!ServerStore.IsReachable)
+                if (!new WebServiceRegentGeneric().CanConnected())
                 {
                     ReturnMessage = "无法连接服务器";
                     return "无法连接";

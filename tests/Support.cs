@@ -48,6 +48,13 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         public GridView Grid { get { return Get<GridView>("gridView1"); } }
         public DataTable Lines { get { return (DataTable)Get<DataGridViewRegent>("dataGridViewRegent1").DataSource; } }
         public PosSpeakForButtonTools Tools { get { return (PosSpeakForButtonTools)Module[ToolsPosition.Top]; } }
+        /// <summary>Clicks the tool-bar button of that name.</summary>
+        public void Button(string name)
+        {
+            ButtonRegent button = Tools.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(c.Controls.Cast<Control>())).OfType<ButtonRegent>().Single(b => b.ButtonName == name);
+            if (button.Enabled) Click(button);
+        }
+
         public T Get<T>(string field) { return (T)Field(Module, field); }
 
         public static object Field(object o, string name)
@@ -72,6 +79,20 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         public static void Pump()
         {
             for (int i = 0; i < 5; i++) Application.DoEvents();
+        }
+
+        /// <summary>Follows the start program to the console it opened last (after checkout, a transfer or a new log-in).</summary>
+        public void Reopened()
+        {
+            Pump();
+            Console = Application.OpenForms.OfType<MainConsole>().Last();
+        }
+
+        /// <summary>F2, then pays in cash (the amount due unless given).</summary>
+        public void Checkout(string cash = null)
+        {
+            Expect<Regent.PosOne.PosCheck>(f => { if (cash != null) f.txtCash.Text = cash; f.btnOK.PerformClick(); });
+            Key(Keys.F2);
         }
 
         public void Key(Keys keys) { Console.SendKey(keys); Pump(); }

@@ -478,7 +478,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (busy > 0 || dgv == null || !dgv.IsCurrentCellInEditMode) return true;
             DataGridViewCell cell = dgv.CurrentCell;
             GridColumn c = ColumnOf(cell.ColumnIndex);
-            if (c != null && IsEditDirty() && !Post(cell.RowIndex, c, EditorValue(cell))) return false;
+            if (c != null && IsEditDirty() && !PostCell(cell, c)) return false;
             EndEditQuiet();
             return true;
         }
@@ -503,6 +503,19 @@ namespace DevExpress.XtraGrid.Views.Grid
             DataGridViewCell cell = dgv.CurrentCell;
             if (cell is DataGridViewCheckBoxCell) return ToBool(cell.EditedFormattedValue) != ToBool(GetRowCellValue(cell.RowIndex, ColumnOf(cell.ColumnIndex)));
             return dgv.IsCurrentCellDirty || (dgv.EditingControl != null && editStartText != null && dgv.EditingControl.Text != editStartText);
+        }
+
+        /// <summary>Posts the edited cell; a check box's new value is announced first by CellValueChanging.</summary>
+        bool PostCell(DataGridViewCell cell, GridColumn c)
+        {
+            object value = EditorValue(cell);
+            if (cell is DataGridViewCheckBoxCell)
+            {
+                busy++;
+                try { CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(cell.RowIndex, c, value)); }
+                finally { busy--; }
+            }
+            return Post(cell.RowIndex, c, value);
         }
 
         /// <summary>Validates and stores one edited value: ValidatingEditor, then (stored) CellValueChanged.</summary>
@@ -706,7 +719,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         {
             if (suppress || syncing || busy > 0 || !dgv.IsCurrentCellInEditMode || !IsEditDirty()) return;
             GridColumn c = ColumnOf(e.ColumnIndex);
-            if (c != null && !Post(e.RowIndex, c, EditorValue(dgv.CurrentCell))) e.Cancel = true;
+            if (c != null && !PostCell(dgv.CurrentCell, c)) e.Cancel = true;
         }
 
         internal void OnCellEndEdit(DataGridViewCellEventArgs e)
@@ -717,18 +730,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             SyncRow(e.RowIndex);
         }
 
-        /// <summary>A check box toggle: CellValueChanging, then the value is posted at once.</summary>
+        /// <summary>A check box toggle is posted at once.</summary>
         internal void OnCheckToggled()
         {
             DataGridViewCell cell = dgv?.CurrentCell;
             GridColumn c = cell is DataGridViewCheckBoxCell ? ColumnOf(cell.ColumnIndex) : null;
-            if (suppress || syncing || busy > 0 || c == null || !CanEdit(c)) return;
-            bool value = ToBool(cell.EditedFormattedValue);
-            if (ToBool(GetRowCellValue(cell.RowIndex, c)) == value) return;
-            busy++;
-            try { CellValueChanging?.Invoke(this, new CellValueChangedEventArgs(cell.RowIndex, c, value)); }
-            finally { busy--; }
-            bool ok = Post(cell.RowIndex, c, value);
+            if (suppress || syncing || busy > 0 || c == null || !CanEdit(c) || !IsEditDirty()) return;
+            bool ok = PostCell(cell, c);
             suppress = true;
             try { if (dgv.IsCurrentCellInEditMode) { if (ok) dgv.CommitEdit(DataGridViewDataErrorContexts.Commit); else dgv.CancelEdit(); } }
             catch (InvalidOperationException) { }
