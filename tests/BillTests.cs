@@ -100,17 +100,11 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         {
             using (Pos pos = new Pos())
             {
-                string server = Regent.Generic.ServerStore.Folder;
                 pos.SaleType("销售");
                 pos.Scan("1001011");
-                Regent.Generic.ServerStore.Folder = Path.Combine(pos.Dir, "unreachable");
-                Regent.Generic.GenericObject.IsOffline = true;
-                pos.Checkout();
-                pos.Reopened();
+                pos.CheckoutOffline();
                 Assert.Equal(1, new CheckBusiness().GetToDealCheckList("A001").Rows.Count);
-                Regent.Generic.ServerStore.Folder = server;
-                Regent.Generic.GenericObject.IsOffline = false;
-                Pos.Raise(pos.Get<Timer>("timerCheckOffline"), "OnTick", EventArgs.Empty);
+                Assert.Empty(pos.Server("ShopSales").Rows);
                 Pos.ExpectMessage();
                 pos.Button("Upload");
                 pos.AllAnswered();

@@ -71,17 +71,21 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         }
 
         [Fact]
-        public void SellingPastUsableStockIsRefused()
+        public void SellingPastUsableStockCountsTheBillAndUnuploadedSales()
         {
             using (Pos pos = new Pos())
             {
                 pos.SaleType("销售");
-                for (int i = 0; i < 3; i++) pos.Scan("1001014");
+                pos.Scan("1001014");
+                pos.CheckoutOffline();
+                pos.SaleType("销售");
+                pos.Scan("1001014");
+                pos.Scan("1001014");
                 Pos.ExpectMessage();
                 pos.Scan("1001014");
                 pos.AllAnswered();
-                Assert.Equal(3, pos.Lines.Rows.Count);
-                Assert.Equal("不允许负库存，可用库存：2 本单数量：3", Pos.LastMessage);
+                Assert.Equal(2, pos.Lines.Rows.Count);
+                Assert.Equal("不允许负库存，可用库存：2 本单数量：2", Pos.LastMessage);
             }
         }
 

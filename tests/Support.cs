@@ -95,6 +95,19 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
             Key(Keys.F2);
         }
 
+        /// <summary>Pays the bill while the server can't be reached, then comes back online in the new console.</summary>
+        public void CheckoutOffline()
+        {
+            string server = ServerStore.Folder;
+            ServerStore.Folder = Path.Combine(Dir, "unreachable");
+            GenericObject.IsOffline = true;
+            Checkout();
+            Reopened();
+            ServerStore.Folder = server;
+            GenericObject.IsOffline = false;
+            Raise(Get<Timer>("timerCheckOffline"), "OnTick", EventArgs.Empty);
+        }
+
         public void Key(Keys keys) { Console.SendKey(keys); Pump(); }
 
         /// <summary>Types into a text box and presses Enter.</summary>
