@@ -62,10 +62,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
         private void Button_Click(object sender, EventArgs e)
         {
-            ButtonRegent button = (ButtonRegent)sender;
-            // 无权限或离线时按钮虽已变灰，仍再判断一次，防止代码触发的单击
-            if (!IsAllowed(button.ButtonName)) return;
-            _Area.ButtonsClick(button, e);
+            _Area.ButtonsClick((ButtonRegent)sender, e);
         }
 
         /// <summary>
@@ -73,8 +70,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         private bool HasRight(string buttonName)
         {
-            if (_Area == null || _Area.MainConsole == null || _Area.MainConsole.globalRegent == null) return false;
-            return _Area.MainConsole.globalRegent.RightListObject.IsHaveModuleRight(buttonName);
+            return _Area.MainConsole != null && _Area.MainConsole.globalRegent.RightListObject.IsHaveModuleRight(buttonName);
         }
 
         private bool IsAllowed(string buttonName)

@@ -40,12 +40,12 @@ namespace Dorvitec.PosQuickSpeakFor.Start
             g.ShopID = Setting("ShopID");
             g.UserID = Setting("UserID");
             g.UserShift = Setting("UserShift");
-            g.ShopDate = Setting("ShopDate") == "" ? DateTime.Today.ToString("yyyy-MM-dd") : Setting("ShopDate");
+            string shopDate = Setting("ShopDate");
+            g.ShopDate = shopDate == "" ? DateTime.Today.ToString("yyyy-MM-dd") : shopDate;
             g.LanguageID = Setting("LanguageID");
             g.Machine = Setting("Machine");
             g.ShopName = Lookup("Shops", "Customer_ID", g.ShopID, "Abbrev");
             g.UserName = Lookup("Users", "UserID", g.UserID, "UserName");
-            GlobalRegent.GlobalRegentObject = g;
             return g;
         }
 

@@ -68,11 +68,7 @@ namespace Regent.PosOne
         public void GetDictSize(ComboBoxEdit box, string goodsNo)
         {
             box.Properties.Items.Clear();
-            List<DataRow> goods = Goods("Goods", goodsNo);
-            if (goods.Count == 0) return;
-            string sizeClass = LocalStore.Str(goods[0]["SizeClass"]);
-            foreach (DataRow r in LocalStore.Rows(Server("SizeClasses"), x => LocalStore.Str(x["SizeClass"]) == sizeClass))
-                box.Properties.Items.Add(LocalStore.Str(r["Size"]));
+            if (ServerStore.IsReachable) box.Properties.Items.AddRange(Torvoza.Eip.BusinessCommon.GoodsGetSizeList(goodsNo));
         }
 
         private static void Fill(ComboBoxEdit box, string goodsNo, string column, Func<string, string> text)

@@ -167,6 +167,22 @@ namespace Regent.Generic
     }
 
     /// <summary>Look-ups over the store shared by the server's replacement classes.</summary>
+    /// <summary>What both proxies share: every call sets ReturnID (> 0 found, 0 not found, < 0 failure) and ReturnMessage.</summary>
+    public class WebServiceProxy
+    {
+        public int ReturnID { get; private set; }
+        public string ReturnMessage { get; private set; } = "";
+
+        internal T Set<T>(int id, T value, string message = "") { ReturnID = id; ReturnMessage = message; return value; }
+
+        internal bool Online()
+        {
+            if (ServerStore.IsReachable) { Set(1, 0); return true; }
+            Set(-1, 0, Db.NoServer);
+            return false;
+        }
+    }
+
     internal static class Db
     {
         internal static string NoServer { get { return "无法连接服务器（" + ServerStore.Folder + "）"; } }

@@ -44,20 +44,8 @@ namespace Regent.Generic.WsRegentGeneric
 
 namespace Regent.Generic
 {
-    public class WebServiceRegentGeneric
+    public class WebServiceRegentGeneric : WebServiceProxy
     {
-        public int ReturnID { get; private set; }
-        public string ReturnMessage { get; private set; } = "";
-
-        T Set<T>(int id, T value, string message = "") { ReturnID = id; ReturnMessage = message; return value; }
-
-        bool Online()
-        {
-            if (ServerStore.IsReachable) { Set(1, 0); return true; }
-            Set(-1, 0, Db.NoServer);
-            return false;
-        }
-
         public bool CanConnected() { return Online(); }
 
         public DateTime GetServerDate()

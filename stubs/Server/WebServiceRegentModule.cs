@@ -19,21 +19,9 @@ namespace Regent.Generic.WsRegentModule
 
 namespace Regent.Generic
 {
-    public class WebServiceRegentModule
+    public class WebServiceRegentModule : WebServiceProxy
     {
         const int PageSize = 100;
-
-        public int ReturnID { get; private set; }
-        public string ReturnMessage { get; private set; } = "";
-
-        T Set<T>(int id, T value, string message = "") { ReturnID = id; ReturnMessage = message; return value; }
-
-        bool Online()
-        {
-            if (ServerStore.IsReachable) { Set(1, 0); return true; }
-            Set(-1, 0, Db.NoServer);
-            return false;
-        }
 
         /// <summary>Shop stock less open transfer requests out of the shop, in one size field.</summary>
         public int GetCustomerUsableStockQuantityByCustomerID(string customerId, string goodsNo, string colorId, string goodsLong, string sizeFieldName)
