@@ -100,9 +100,23 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         {
             using (Pos pos = new Pos())
             {
+                pos.Button("Download");
+                string server = Regent.Generic.ServerStore.Folder;
+                Regent.Generic.ServerStore.Folder = Path.Combine(pos.Dir, "unreachable");
                 pos.SaleType("销售");
+                Pos.ExpectMessage();
+                pos.Scan("1009999");
                 pos.Scan("1001011");
-                pos.CheckoutOffline();
+                Assert.Equal("该条码不存在或者没有该条码的权限", Pos.LastMessage);
+                Assert.Equal("黑色", pos.Cell(0, "ColorName"));
+                Assert.Equal(199m, Convert.ToDecimal(pos.Cell(0, "BalancePrice")));
+                // The server is back before the console checks again: the sale stays local, the receipt comes from it.
+                Regent.Generic.ServerStore.Folder = server;
+                pos.Checkout();
+                pos.Reopened();
+                pos.AllAnswered();
+                Assert.Empty(pos.Lines.Rows);
+                Assert.Contains("1001011", File.ReadAllText(Directory.GetFiles(Path.Combine(pos.Dir, "print")).Single()));
                 Assert.Equal(1, new CheckBusiness().GetToDealCheckList("A001").Rows.Count);
                 Assert.Empty(pos.Server("ShopSales").Rows);
                 Pos.ExpectMessage();

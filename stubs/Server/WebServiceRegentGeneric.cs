@@ -1,5 +1,6 @@
 // Replaces the back-end server's generic web service (Regent.Generic.WebServiceRegentGeneric, not the
-// real proxy): every call answers from the server store (ServerStore) and its arguments.
+// real proxy): every call answers from the server store (ServerStore) and its arguments; while the store
+// can't be reached, the scan path answers from what Download wrote to the console's local store.
 // ReturnID: > 0 found, 0 not found, < 0 failure (ReturnMessage says why).
 using System;
 using System.Collections.Generic;
@@ -7,6 +8,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Regent.Generic.WsRegentGeneric;
+using Regent.LocalBusiness;
 
 namespace Regent.Generic.WsRegentGeneric
 {
@@ -79,25 +81,32 @@ namespace Regent.Generic
             return Db.First("Locks", "Name", name) != null;
         }
 
-        Goods2 MakeGoods(DataRow g, string barcode, string color, string lng, string size)
+        /// <summary>The downloaded row of the local store's file and table whose column holds the value; null when none.</summary>
+        static DataRow Local(string file, string table, string column, string value)
+        {
+            DataTable t = LocalStore.Table(LocalStore.Load(file), table, column);
+            return LocalStore.Rows(t, r => Db.Eq(LocalStore.Str(r[column]), value)).FirstOrDefault();
+        }
+
+        Goods2 MakeGoods(DataRow g, string barcode, string color, string lng, string size, string colorName = null)
         {
             return new Goods2
             {
                 Barcode = barcode, GoodsId = Db.S(g, "Goods_No"), GoodsName = Db.S(g, "GoodsName"), ColorId = color,
-                ColorName = Db.S(Db.First("Colors", "ColorID", color), "ColorName"), GoodsLong = lng, GoodsSize = size,
+                ColorName = colorName ?? Db.S(Db.First("Colors", "ColorID", color), "ColorName"), GoodsLong = lng, GoodsSize = size,
                 UnitPrice = Db.D(g, "UnitPrice"), RetailPrice = Db.D(g, "RetailPrice"), SpecPrice = Db.B(g, "SpecPrice"),
                 Brand = Db.S(g, "Brand"), Reserve1 = Db.S(g, "Reserve1"),
             };
         }
 
-        /// <summary>The goods a barcode stands for; an empty item with ReturnID 0 when the barcode is unknown.</summary>
+        /// <summary>The goods a barcode stands for (offline: from the downloaded barcodes and goods); an empty item with ReturnID 0 when the barcode is unknown.</summary>
         public Goods2 GetGoods2ByBarcode2(string barcode, string customerId)
         {
-            if (!Online()) return new Goods2();
-            DataRow b = Db.First("Barcodes", "Barcode", barcode);
-            DataRow g = b == null ? null : Db.Goods(Db.S(b, "Goods_No"));
+            bool online = Online();
+            DataRow b = online ? Db.First("Barcodes", "Barcode", barcode) : Local("barcodes.xml", "Barcodes", "Barcode", barcode);
+            DataRow g = b == null ? null : online ? Db.Goods(Db.S(b, "Goods_No")) : Local("goods.xml", "Goods", "Goods_No", Db.S(b, "Goods_No"));
             if (g == null) return Set(0, new Goods2(), "条码不存在：" + barcode);
-            return MakeGoods(g, Db.S(b, "Barcode"), Db.S(b, "ColorID"), Db.S(b, "Long"), Db.S(b, "Size"));
+            return Set(1, MakeGoods(g, Db.S(b, "Barcode"), Db.S(b, "ColorID"), Db.S(b, "Long"), Db.S(b, "Size"), online ? null : Db.S(b, "ColorName")));
         }
 
         /// <summary>The goods of a goods number, colour, length and size (with its barcode when one is kept).</summary>
@@ -131,11 +140,13 @@ namespace Regent.Generic
             return Set(ok ? 1 : 0, ok);
         }
 
+        /// <summary>Whether the barcode exists and the user may sell its goods; offline, whether it was downloaded.</summary>
         public bool IsExistBarcode(string userId, string barcode)
         {
-            if (!Online()) return false;
-            DataRow b = Db.First("Barcodes", "Barcode", barcode);
-            return b == null ? Set(0, false, "条码不存在：" + barcode) : IsExistGoods(userId, Db.S(b, "Goods_No"));
+            bool online = Online();
+            DataRow b = online ? Db.First("Barcodes", "Barcode", barcode) : Local("barcodes.xml", "Barcodes", "Barcode", barcode);
+            if (b == null) return Set(0, false, "条码不存在：" + barcode);
+            return online ? IsExistGoods(userId, Db.S(b, "Goods_No")) : Set(1, true);
         }
 
         public Customer GetCustomer(string customerId)
@@ -204,10 +215,10 @@ namespace Regent.Generic
             return r == null ? Set(0, -1m) : Db.D(r, "BalancePrice");
         }
 
-        /// <summary>The shop's market-place discount for the goods (by goods, brand or category); 1 when none. ReturnID 1 = success.</summary>
+        /// <summary>The shop's market-place discount for the goods (by goods, brand or category); 1 when none, and offline (no rule is kept locally). ReturnID 1 = success.</summary>
         public decimal GetMarketPlaceDiscount(string goodsId, string customerId, string categoryDiscount, string brand)
         {
-            if (!Online()) return 1;
+            if (!Online()) return Set(1, 1m);
             if (Db.First("Shops", "Customer_ID", customerId) == null) return Set(-1, 1m, "店铺不存在：" + customerId);
             DataRow r = Db.Best("MarketPlaceDiscount", "Goods_No", goodsId, "Reserve1", categoryDiscount, "Brand", brand, "Customer_ID", customerId).FirstOrDefault();
             return r == null ? 1m : Db.D(r, "Discount");

@@ -1,11 +1,13 @@
 // Replaces the back-end server's module web service (Regent.Generic.WebServiceRegentModule, not the
 // real proxy): stock, VIP discounts and points, downloads, shop orders and uploaded sales, answered
-// from the server store (ServerStore) and the arguments.
+// from the server store (ServerStore) and the arguments; a receipt of a sale not uploaded yet comes from the
+// console's local store.
 // ReturnID: > 0 found / done, 0 not found, < 0 failure (ReturnMessage says why).
 using System;
 using System.Data;
 using System.Linq;
 using Regent.Generic.WsRegentModule;
+using Regent.LocalBusiness;
 
 namespace Regent.Generic.WsRegentModule
 {
@@ -126,11 +128,13 @@ namespace Regent.Generic
             return ds;
         }
 
-        /// <summary>The next page of barcodes newer than the timestamp, packed with RegentZip.</summary>
+        /// <summary>The next page of barcodes newer than the timestamp, with their colour names, packed with RegentZip.</summary>
         public byte[] GetBarcodeDataSetByTimestamp(long timestamp)
         {
             Online();
             DataSet ds = Page("Barcodes", timestamp);
+            ds.Tables[0].Columns.Add("ColorName");
+            foreach (DataRow r in ds.Tables[0].Rows) r["ColorName"] = Db.S(Db.First("Colors", "ColorID", Db.S(r, "ColorID")), "ColorName");
             return RegentZip.ZIP.CompressDS(ds);
         }
 
@@ -253,8 +257,9 @@ namespace Regent.Generic
             return IsExistsShopSalesByManualId2(manualId, customerId);
         }
 
-        /// <summary>Print data of a stored sale (by manual or server bill number): table "Check" (header + PaperRemarks)
-        /// and "CheckDetail" (its lines); an empty "Check" when unknown.</summary>
+        /// <summary>Print data of a stored sale (by manual or server bill number; a sale the server doesn't hold, by its
+        /// manual number from the local store): table "Check" (header + PaperRemarks) and "CheckDetail" (its lines);
+        /// an empty "Check" when unknown.</summary>
         public DataSet GetShopSalesForSizeVertical(string billNo, OrderType type)
         {
             DataSet ds = new DataSet();
@@ -264,12 +269,23 @@ namespace Regent.Generic
             if (!check.Columns.Contains("PaperRemarks")) check.Columns.Add("PaperRemarks", typeof(string));
             ds.Tables.Add(check);
             ds.Tables.Add(detail);
-            if (!Online()) return ds;
-            DataRow h = Db.Where("ShopSales", "Manual_ID", billNo).Concat(Db.Where("ShopSales", "BillNo", billNo)).LastOrDefault();
-            if (h == null) return Set(0, ds, "单据不存在：" + billNo);
+            DataRow h = Online() ? Db.Where("ShopSales", "Manual_ID", billNo).Concat(Db.Where("ShopSales", "BillNo", billNo)).LastOrDefault() : null;
+            if (h == null) return LocalSale(billNo, ds);
             check.ImportRow(h);
             foreach (DataRow d in Db.Where("ShopSalesDetail", "BillNo", Db.S(h, "BillNo"))) detail.ImportRow(d);
             return ds;
+        }
+
+        /// <summary>The sale of that manual number in the local store (file checks.xml), put into the print tables.</summary>
+        DataSet LocalSale(string manualId, DataSet ds)
+        {
+            DataSet local = LocalStore.Load("checks.xml");
+            DataTable head = LocalStore.Table(local, "Check", "CheckID", "Manual_ID"), lines = LocalStore.Table(local, "CheckDetail", "CheckID");
+            DataRow h = LocalStore.Rows(head, r => LocalStore.Str(r["Manual_ID"]) == manualId).LastOrDefault();
+            if (h == null) return Set(0, ds, "单据不存在：" + manualId);
+            LocalStore.Append(ds.Tables["Check"], LocalStore.Copy(head, new[] { h }), "PaperRemarks", "");
+            LocalStore.Append(ds.Tables["CheckDetail"], LocalStore.Copy(lines, LocalStore.Rows(lines, r => LocalStore.Str(r["CheckID"]) == LocalStore.Str(h["CheckID"]))), null, null);
+            return Set(1, ds);
         }
     }
 }

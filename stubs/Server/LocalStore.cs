@@ -1,5 +1,6 @@
 // Stand-in for the POS console's local store (Regent.LocalBusiness); not the real console.
-// Each store is one XML DataSet file (with its schema) in a folder on this machine.
+// Each store is one XML DataSet file (with its schema) in a folder on this machine. Kept beside the server
+// stand-in, whose proxies answer from the downloaded data and the unuploaded sales while offline.
 using System;
 using System.Collections.Generic;
 using System.Configuration;
