@@ -88,6 +88,12 @@ namespace Regent.Generic
             return LocalStore.Rows(t, r => Db.Eq(LocalStore.Str(r[column]), value)).FirstOrDefault();
         }
 
+        /// <summary>The barcode's row: from the server store online, else from the downloaded barcodes.</summary>
+        static DataRow Barcode(bool online, string barcode)
+        {
+            return online ? Db.First("Barcodes", "Barcode", barcode) : Local("barcodes.xml", "Barcodes", "Barcode", barcode);
+        }
+
         Goods2 MakeGoods(DataRow g, string barcode, string color, string lng, string size, string colorName = null)
         {
             return new Goods2
@@ -103,7 +109,7 @@ namespace Regent.Generic
         public Goods2 GetGoods2ByBarcode2(string barcode, string customerId)
         {
             bool online = Online();
-            DataRow b = online ? Db.First("Barcodes", "Barcode", barcode) : Local("barcodes.xml", "Barcodes", "Barcode", barcode);
+            DataRow b = Barcode(online, barcode);
             DataRow g = b == null ? null : online ? Db.Goods(Db.S(b, "Goods_No")) : Local("goods.xml", "Goods", "Goods_No", Db.S(b, "Goods_No"));
             if (g == null) return Set(0, new Goods2(), "条码不存在：" + barcode);
             return Set(1, MakeGoods(g, Db.S(b, "Barcode"), Db.S(b, "ColorID"), Db.S(b, "Long"), Db.S(b, "Size"), online ? null : Db.S(b, "ColorName")));
@@ -144,7 +150,7 @@ namespace Regent.Generic
         public bool IsExistBarcode(string userId, string barcode)
         {
             bool online = Online();
-            DataRow b = online ? Db.First("Barcodes", "Barcode", barcode) : Local("barcodes.xml", "Barcodes", "Barcode", barcode);
+            DataRow b = Barcode(online, barcode);
             if (b == null) return Set(0, false, "条码不存在：" + barcode);
             return online ? IsExistGoods(userId, Db.S(b, "Goods_No")) : Set(1, true);
         }
