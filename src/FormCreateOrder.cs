@@ -189,9 +189,12 @@ namespace Dorvitec.PosQuickSpeakFor
 			dr2["Size"] = this.txtSize.Text;
 			dr2["Quantity"] = this.txtQuantity.Text;
 			Regent.Generic.WsRegentGeneric.CustomerGoodsPrice cPrice = _RegentGeneric.GetPriceByBatch(_GlobalRegent.ShopID, this.txtGoodsNo.Text);
-
-			dr2["BalancePrice"] = cPrice.BuPrice;
-			dr2["LoadinPrice"] = cPrice.BuPrice;
+			// If no price comes back, both prices are left as DBNull.
+			if (cPrice != null)
+			{
+				dr2["BalancePrice"] = cPrice.BuPrice;
+				dr2["LoadinPrice"] = cPrice.BuPrice;
+			}
 			// Discount is the load-in price as a fraction of the tag price, for example 60 / 200 =
 			// 0.3. A tag price of 0 gives a discount of 0 so the division never runs with a zero
 			// divisor.
@@ -210,8 +213,8 @@ namespace Dorvitec.PosQuickSpeakFor
 		/// </summary>
 		private void btnOk_Click(object sender, EventArgs e)
 		{
-			// Only an empty box or the exact text "0" is rejected here.
-			if (this.txtQuantity.Text == "" || this.txtQuantity.Text == "0")
+			// An empty box, a lone minus sign, zero or a negative quantity is rejected here.
+			if (this.Quantity <= 0)
 			{
 				MessageBox.Show(GetCaption("请输入数量"), "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
@@ -259,10 +262,13 @@ namespace Dorvitec.PosQuickSpeakFor
 					break;
 			}
 
-			// Success or failure is read from _RegentModule.ReturnID for every TType.
-			if (_RegentModule.ReturnID < 0)
+			// Success or failure is read from the service that saved the document: _RegentModule
+			// for an order, ShopApplyOut for a transfer request.
+			int returnID = TType == "1" ? _RegentModule.ReturnID : ShopApplyOut.ReturnID;
+			string returnMessage = TType == "1" ? _RegentModule.ReturnMessage : ShopApplyOut.ReturnMessage;
+			if (returnID < 0)
 			{
-				MessageBox.Show(_RegentModule.ReturnMessage, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(returnMessage, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 			else
 			{

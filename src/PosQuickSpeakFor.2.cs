@@ -111,10 +111,10 @@ namespace Dorvitec.PosQuickSpeakFor
                         int mylocalQuantity = 0;
                         mylocalQuantity = _LocalCheck.GetLocalCheckQuantity(this.lblShopID.Text, goodsid, strcolor, strlong, strsize);
                         // Stock is compared with the quantity already on this bill plus the
-                        // locally checked quantity, not with the new line alone. Example: stock 5,
-                        // bill 3, local 2 gives 5 < 5, which is false, so the scan passes; with
-                        // local 3 it is rejected. The new line's own quantity is not added.
-                        if (stock < goodsQuantity + mylocalQuantity)//系统库存小于（单据明细表的库存+本地核对数量）时
+                        // locally checked quantity plus the new line's own quantity. Example:
+                        // stock 5, bill 2, local 2 gives 5 < 5, which is false, so the line is
+                        // added; with local 3 it is rejected.
+                        if (stock < goodsQuantity + mylocalQuantity + iQuantity)//系统库存小于（单据明细表的库存+本地核对数量）时
                         {
                             isSize = GetCaption("NotAllowMinusStock") + stock.ToString() + " " + GetCaption("ThisBill") + goodsQuantity.ToString();
                         }

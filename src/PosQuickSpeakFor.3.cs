@@ -244,13 +244,13 @@ namespace Dorvitec.PosQuickSpeakFor
                             // With "DiscountPriceNotGtDpPrice" on, the discounted price may not be
                             // above the retail price (that is, a discount above 1) or above the
                             // tag price in UnitPrice.
-                            if (Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")) * valueDiscount > Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")))
+                            if (Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")) * Discount > Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")))
                             {
                                 e.ErrorText = GetCaption("DiscountPriceMoreThanRetailPrice");
                                 e.Valid = false;
                                 return;
                             }
-                            if (Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")) * valueDiscount > Convert.ToDecimal(gridView1.GetRowCellValue(row, "UnitPrice")))//如果折扣价格大于吊牌价，则不成功
+                            if (Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPrice")) * Discount > Convert.ToDecimal(gridView1.GetRowCellValue(row, "UnitPrice")))//如果折扣价格大于吊牌价，则不成功
                             {
                                 e.ErrorText = GetCaption("ShiMaiJiaDayudiao");
                                 e.Valid = false;

@@ -38,179 +38,181 @@ namespace Dorvitec.PosQuickSpeakFor
 					return;
 				}
 
-                // From here on, the running flag and the disabled upload button are restored only
-                // at the end of this block. An exception in between leaves both in their changed
-                // state.
+                // From here on, the running flag and the disabled upload button are restored in
+                // the finally block, also when a call in between throws.
                 this._IsRuningUpload = true;
                 ((PosSpeakForButtonTools)this[ToolsPosition.Top]).SetUploadButton(false);
                 EventManager.OnUpdateStatusBarEvent(this.GetCaption("SynchroData"), true);
-
-                DataTable dtBalanceDate, dtCheckDetail, dtPayment, dtTokenCoil, dtVipAmount;
-                string curCheckID = "";
-                string IsSuccess = "";
-
-                // The success flags start true and are cleared only by a failure below.
-                // _IsUploadSuccess is also cleared when there is nothing to upload, while
-                // _IsUploadSuccessNoError is not.
-                this._IsUploadSuccess = true;
-                this._UploadReturnMessage = "";
-                this._IsUploadSuccessNoError = true;
-
-                bool isExist = true;
-
-                //上传结账记录
-                DataTable dtBalance = this._LocalPosDayBalance.GetPosDayBalanceDateDataTable(this.MainConsole.globalRegent.ShopID);
-                DataRow curBalanceRow = null;
-                for (int i = 0; i < dtBalance.Rows.Count; i++)
+                try
                 {
-                    curBalanceRow = dtBalance.Rows[i];
+                    DataTable dtBalanceDate, dtCheckDetail, dtPayment, dtTokenCoil, dtVipAmount;
+                    string curCheckID = "";
+                    string IsSuccess = "";
 
-                    // A closing date already marked as dealt with is only deleted locally. An
-                    // undealt date is sent first and deleted only when the server returns a
-                    // non-negative ReturnID, so a failed send is retried on the next run.
-                    if (!this._LocalPosDayBalance.IsDealed(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"])))
+                    // The success flags start true and are cleared only by a failure below.
+                    // _IsUploadSuccess is also cleared when there is nothing to upload, while
+                    // _IsUploadSuccessNoError is not.
+                    this._IsUploadSuccess = true;
+                    this._UploadReturnMessage = "";
+                    this._IsUploadSuccessNoError = true;
+
+                    bool isExist = true;
+
+                    //上传结账记录
+                    DataTable dtBalance = this._LocalPosDayBalance.GetPosDayBalanceDateDataTable(this.MainConsole.globalRegent.ShopID);
+                    DataRow curBalanceRow = null;
+                    for (int i = 0; i < dtBalance.Rows.Count; i++)
                     {
-                        regentGeneric.WritePosBalanceDate2(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]), GenericObject.ConvertToDecimal(curBalanceRow["ReserveMoney"]));
-                        if (regentGeneric.ReturnID >= 0)
+                        curBalanceRow = dtBalance.Rows[i];
+
+                        // A closing date already marked as dealt with is only deleted locally. An
+                        // undealt date is sent first and deleted only when the server returns a
+                        // non-negative ReturnID, so a failed send is retried on the next run.
+                        if (!this._LocalPosDayBalance.IsDealed(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"])))
+                        {
+                            regentGeneric.WritePosBalanceDate2(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]), GenericObject.ConvertToDecimal(curBalanceRow["ReserveMoney"]));
+                            if (regentGeneric.ReturnID >= 0)
+                            {
+                                this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
+                            }
+                        }
+                        else
                         {
                             this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
                         }
+
+                    }
+
+                    // After local closing dates are pushed, the server's current closing date is
+                    // written back locally and marked as dealt with. The next run will therefore
+                    // delete it without sending it again.
+                    DateTime balanceDate = regentGeneric.GetPosBalaceDate(this.MainConsole.globalRegent.ShopID);
+                    if (regentGeneric.ReturnID >= 0)
+                    {
+                        // DateTime.MinValue means the server has no closing date, so nothing is stored
+                        // locally.
+                        if (!balanceDate.Equals(DateTime.MinValue))
+                        {
+                            this._LocalPosDayBalance.WritePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, balanceDate);
+                            this._LocalPosDayBalance.DealPosDayBalance(this.MainConsole.globalRegent.ShopID, balanceDate);
+                        }
+                    }
+
+                    if (curLocalCheckID.ToString() == "")
+                    {
+                        dtBalanceDate = this._LocalCheck.GetToDealCheckList(this.MainConsole.globalRegent.ShopID);
                     }
                     else
                     {
-                        this._LocalPosDayBalance.DeletePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, Convert.ToDateTime(curBalanceRow["BalanceDate"]));
+                        dtBalanceDate = this._LocalCheck.GetCheck(curLocalCheckID.ToString());
                     }
 
-                }
-
-                // After local closing dates are pushed, the server's current closing date is
-                // written back locally and marked as dealt with. The next run will therefore
-                // delete it without sending it again.
-                DateTime balanceDate = regentGeneric.GetPosBalaceDate(this.MainConsole.globalRegent.ShopID);
-                if (regentGeneric.ReturnID >= 0)
-                {
-                    // DateTime.MinValue means the server has no closing date, so nothing is stored
-                    // locally.
-                    if (!balanceDate.Equals(DateTime.MinValue))
+                    if (dtBalanceDate.Rows.Count > 0)
                     {
-                        this._LocalPosDayBalance.WritePosDayBalanceDate(this.MainConsole.globalRegent.ShopID, balanceDate);
-                        this._LocalPosDayBalance.DealPosDayBalance(this.MainConsole.globalRegent.ShopID, balanceDate);
-                    }
-                }
-
-                if (curLocalCheckID.ToString() == "")
-                {
-                    dtBalanceDate = this._LocalCheck.GetToDealCheckList(this.MainConsole.globalRegent.ShopID);
-                }
-                else
-                {
-                    dtBalanceDate = this._LocalCheck.GetCheck(curLocalCheckID.ToString());
-                }
-
-                if (dtBalanceDate.Rows.Count > 0)
-                {
-                    //上传零售单记录
-                    foreach (DataRow row in dtBalanceDate.Rows)
-                    {
-                        string manualNum = row["Manual_ID"].ToString();
-                        curCheckID = row["CheckID"].ToString();
-                        dtCheckDetail = this._LocalCheck.GetCheckDetail(curCheckID);
-                        dtPayment = this._LocalCheck.GetPayment(curCheckID);
-                        dtTokenCoil = this._LocalCheck.GetCheckTokenCoil(curCheckID);
-                        dtVipAmount = this._LocalCheck.GetCheckVipAmount(curCheckID);
-                        // An empty detail table is only logged. The receipt is still checked and
-                        // can still be uploaded.
-                        if (dtCheckDetail.Rows.Count == 0)
+                        //上传零售单记录
+                        foreach (DataRow row in dtBalanceDate.Rows)
                         {
-                            GenericObject.WriteTextLog("dtCheckDetail table 没有记录");
-                        }
-
-                        // The option IsSaveToTempTable selects which server-side duplicate check
-                        // is used. The same choice is repeated after the upload.
-                        if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
-                        {
-                            isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
-                        }
-                        else
-                        {
-                            isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
-                        }
-
-                        // A manual number that already exists on the server is treated as
-                        // uploaded: it is marked as dealt with locally and is not sent again.
-                        if (isExist)
-                        {
-                            GenericObject.WriteTextLog("手工单号重复.   ManualID:" + curCheckID);
-                            this._LocalCheck.DealCheck(curCheckID);
-                        }
-                        else
-                        {
-                            // Rows already flagged dealed = "1" are skipped without any server
-                            // call apart from the duplicate check above.
-                            if (row["dealed"] == System.DBNull.Value || row["dealed"].ToString().Trim() != "1")
+                            string manualNum = row["Manual_ID"].ToString();
+                            curCheckID = row["CheckID"].ToString();
+                            dtCheckDetail = this._LocalCheck.GetCheckDetail(curCheckID);
+                            dtPayment = this._LocalCheck.GetPayment(curCheckID);
+                            dtTokenCoil = this._LocalCheck.GetCheckTokenCoil(curCheckID);
+                            dtVipAmount = this._LocalCheck.GetCheckVipAmount(curCheckID);
+                            // An empty detail table is only logged. The receipt is still checked and
+                            // can still be uploaded.
+                            if (dtCheckDetail.Rows.Count == 0)
                             {
-                                // In temp-table mode the upload always goes ahead. Otherwise it
-                                // goes ahead only while the "Check" lock is not held.
-                                if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1" ||
-                                    (regentGeneric.GetOptions("IsSaveToTempTable").Trim() != "1" && !regentGeneric.IsLocked("Check")))
+                                GenericObject.WriteTextLog("dtCheckDetail table 没有记录");
+                            }
+
+                            // The option IsSaveToTempTable selects which server-side duplicate check
+                            // is used. The same choice is repeated after the upload.
+                            if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
+                            {
+                                isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
+                            }
+                            else
+                            {
+                                isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
+                            }
+
+                            // A manual number that already exists on the server is treated as
+                            // uploaded: it is marked as dealt with locally and is not sent again.
+                            if (isExist)
+                            {
+                                GenericObject.WriteTextLog("手工单号重复.   ManualID:" + curCheckID);
+                                this._LocalCheck.DealCheck(curCheckID);
+                            }
+                            else
+                            {
+                                // Rows already flagged dealed = "1" are skipped without any server
+                                // call apart from the duplicate check above.
+                                if (row["dealed"] == System.DBNull.Value || row["dealed"].ToString().Trim() != "1")
                                 {
-                                    IsSuccess = ShopSalesSpeakFor.Business2(dtCheckDetail, dtPayment, row, dtTokenCoil, dtVipAmount, this._DsSpeakFor);
-                                    // Only these two result strings count as failure. The loop
-                                    // stops at the first failed receipt, so later receipts wait
-                                    // for the next run.
-                                    if (IsSuccess == "不成功" || IsSuccess == "无法连接")
+                                    // In temp-table mode the upload always goes ahead. Otherwise it
+                                    // goes ahead only while the "Check" lock is not held.
+                                    if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1" ||
+                                        (regentGeneric.GetOptions("IsSaveToTempTable").Trim() != "1" && !regentGeneric.IsLocked("Check")))
                                     {
-                                        this._IsUploadSuccess = false;
-                                        this._IsUploadSuccessNoError = false;
-                                        this._UploadReturnMessage = ShopSalesSpeakFor.ReturnMessage;
-                                        GenericObject.WriteTextLog(this._UploadReturnMessage + "   ManualID:" + curCheckID);
-                                        break;
-                                    }
-                                    // The receipt is marked as dealt with only after the server
-                                    // confirms that the manual number now exists, not because the
-                                    // call returned.
-                                    if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
-                                    {
-                                        isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
+                                        IsSuccess = ShopSalesSpeakFor.Business2(dtCheckDetail, dtPayment, row, dtTokenCoil, dtVipAmount, this._DsSpeakFor);
+                                        // Only these two result strings count as failure. The loop
+                                        // stops at the first failed receipt, so later receipts wait
+                                        // for the next run.
+                                        if (IsSuccess == "不成功" || IsSuccess == "无法连接")
+                                        {
+                                            this._IsUploadSuccess = false;
+                                            this._IsUploadSuccessNoError = false;
+                                            this._UploadReturnMessage = ShopSalesSpeakFor.ReturnMessage;
+                                            GenericObject.WriteTextLog(this._UploadReturnMessage + "   ManualID:" + curCheckID);
+                                            break;
+                                        }
+                                        // The receipt is marked as dealt with only after the server
+                                        // confirms that the manual number now exists, not because the
+                                        // call returned.
+                                        if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
+                                        {
+                                            isExist = this.regentModule.IsExistsShopSalesByManualId2Ex(manualNum, row["Customer_ID"].ToString());
+                                        }
+                                        else
+                                        {
+                                            isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
+                                        }
+                                        if (isExist)
+                                        {
+                                            this._LocalCheck.DealCheck(curCheckID);
+                                        }
                                     }
                                     else
                                     {
-                                        isExist = this.regentModule.IsExistsShopSalesByManualId2(manualNum, row["Customer_ID"].ToString());
+                                        // A held lock stops the whole batch and is reported with the
+                                        // UploadFailed caption.
+                                        this._IsUploadSuccess = false;
+                                        this._IsUploadSuccessNoError = false;
+                                        this._UploadReturnMessage = this.GetCaption("UploadFailed");
+                                        GenericObject.WriteTextLog(this._UploadReturnMessage + "   ManualID:" + curCheckID);
+                                        break;
                                     }
-                                    if (isExist)
-                                    {
-                                        this._LocalCheck.DealCheck(curCheckID);
-                                    }
-                                }
-                                else
-                                {
-                                    // A held lock stops the whole batch and is reported with the
-                                    // UploadFailed caption.
-                                    this._IsUploadSuccess = false;
-                                    this._IsUploadSuccessNoError = false;
-                                    this._UploadReturnMessage = this.GetCaption("UploadFailed");
-                                    GenericObject.WriteTextLog(this._UploadReturnMessage + "   ManualID:" + curCheckID);
-                                    break;
                                 }
                             }
                         }
                     }
+                    else
+                    {
+                        // No pending receipts counts as not successful for _IsUploadSuccess only.
+                        // DoUpload checks _IsUploadSuccessNoError, so it still treats this case as
+                        // success.
+                        this._IsUploadSuccess = false;
+                        this._UploadReturnMessage = this.GetCaption("NoRecordUpload");
+                    }
                 }
-                else
+                finally
                 {
-                    // No pending receipts counts as not successful for _IsUploadSuccess only.
-                    // DoUpload checks _IsUploadSuccessNoError, so it still treats this case as
-                    // success.
-                    this._IsUploadSuccess = false;
-                    this._UploadReturnMessage = this.GetCaption("NoRecordUpload");
+                    this._IsRuningUpload = false;
+
+                    ((PosSpeakForButtonTools)this[ToolsPosition.Top]).SetUploadButton(true);
+
+                    EventManager.OnUpdateStatusBarEvent(this.GetCaption("BeReady"), false);
                 }
-
-                this._IsRuningUpload = false;
-
-                ((PosSpeakForButtonTools)this[ToolsPosition.Top]).SetUploadButton(true);
-
-                EventManager.OnUpdateStatusBarEvent(this.GetCaption("BeReady"), false);
-                
             }
         }
 
@@ -650,11 +652,11 @@ namespace Dorvitec.PosQuickSpeakFor
                     PB.ShowInTaskbar = false;
                     PB.ShowDialog();
                 }
-                if (e.KeyCode.ToString() == "ALT+W")
+                if (e.Alt && e.KeyCode == Keys.W)
                 {
                     MessageBox.Show("很抱歉暂时还没做此模块");
                 }
-                if (e.KeyCode.ToString() == "ALT+X")
+                if (e.Alt && e.KeyCode == Keys.X)
                 {
                     this.MainConsole.Close();
                 }

@@ -161,7 +161,7 @@ namespace Dorvitec.PosQuickSpeakFor
                                     {
                                         DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("NoisBuisnessMan"), GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                         this.lblBuisnessMan.Text = "";
-                                        this.txtBarCode.Text = "";
+                                        this.txtGoodsID.Text = "";
                                         return;
                                     }
                                 }
@@ -192,7 +192,7 @@ namespace Dorvitec.PosQuickSpeakFor
                                 {
                                     DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("NoisBuisnessMan"), GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                                     this.lblBuisnessMan.Text = "";
-                                    this.txtBarCode.Text = "";
+                                    this.txtGoodsID.Text = "";
                                     return;
                                 }
                             }
@@ -324,14 +324,13 @@ namespace Dorvitec.PosQuickSpeakFor
             string[] sizeList = Torvoza.Eip.BusinessCommon.GoodsGetSizeList(goodsNo);
             List<string> strSizeList = new List<string>(sizeList);
             // The loop runs backwards so that removing an entry does not shift the items still to
-            // be visited. Remove deletes the first equal string, which is the trimmed size; an
-            // untrimmed entry is not matched.
+            // be visited. The entry is removed by its index, so a padded entry goes as well.
             for (int i = strSizeList.Count - 1; i >= 0; --i)
             {
                 string size = GenericObject.ConvertToString(strSizeList[i]).Trim();
                 if (Torvoza.Eip.BusinessCommon.CheckGoodsSizeCancelBySize(goodsNo, colorNo, longStr, size, sizeClass))
                 {
-                    strSizeList.Remove(size);
+                    strSizeList.RemoveAt(i);
                 }
             }
             this.comSize.Properties.Items.Clear();
@@ -428,6 +427,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 {
                     Regent.GenericBusiness.Utility.WriteSysLog(base.MainConsole.globalRegent.UserID, ModuleName, "查看货品图片", "", strGoodsId);
                     FormGoodsPicture.ShowDialog();
+                    FormGoodsPicture.Dispose();
                 }
                 else
                 {
@@ -816,8 +816,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
         private void gridView1_DoubleClick(object sender, EventArgs e)
         {
-            // FocusedColumn is used without a null check here, unlike in the click handler.
-            if (gridView1.FocusedColumn.FieldName == "Quantity")
+            if (gridView1.FocusedColumn != null && gridView1.FocusedColumn.FieldName == "Quantity")
             {
                 if (GenericObject.ConvertToString(gridView1.GetRowCellValue(gridView1.FocusedRowHandle, "lSale")) == "定购")
                 {

@@ -585,10 +585,10 @@ namespace Dorvitec.PosQuickSpeakFor
                         // well.
                         localQty = _LocalCheck.GetLocalCheckQuantity(this.lblShopID.Text, goodsID, varityID, long1, size);
 
-                        // The scan is blocked when bill plus local quantity exceeds usable stock.
-                        // For example, usable 5 with 4 on the bill and 2 pending gives 5 < 6, so
-                        // the scan is blocked.
-                        if (usableQty < sumQty+localQty)
+                        // The scan is blocked when bill plus local quantity plus the scanned unit
+                        // exceeds usable stock. For example, usable 5 with 3 on the bill and 2
+                        // pending gives 5 < 6, so the scan is blocked.
+                        if (usableQty < sumQty+localQty+flag)
                         {
                             msg = this.GetCaption("NotAllowMinusStock") + usableQty + " " + GetCaption("ThisBill") + sumQty;
                         }

@@ -473,9 +473,9 @@ namespace Dorvitec.PosQuickSpeakFor
                         Ds = this.GenerateData_ShopApplyOut(TinShop, quantity);
                         ReqNo += ReqNo.Length > 0 ? "," : "";
                         ReqNo += Torvoza.Fgs.Agent.ShopApplyOut.TrSave(Ds);
-                        if (this._RegentModule.ReturnID < 0)
+                        if (Torvoza.Fgs.Agent.ShopApplyOut.ReturnID < 0)
                         {
-                            MessageBox.Show(this._RegentModule.ReturnMessage, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
+                            MessageBox.Show(Torvoza.Fgs.Agent.ShopApplyOut.ReturnMessage, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Information);
                             return;
                         }
                     }
@@ -546,8 +546,12 @@ namespace Dorvitec.PosQuickSpeakFor
             drD["Size"] = this._Size;
             drD["Quantity"] = quantity;
             Regent.Generic.WsRegentGeneric.CustomerGoodsPrice Cgprice = regentGeneric.GetPriceByBatch(this._GlobalRegent.ShopID, this._GoodsNo);
-            drD["BalancePrice"] = Cgprice.BuPrice;
-            drD["LoadinPrice"] = Cgprice.BuPrice;
+            // If no price comes back, both prices are left as DBNull.
+            if (Cgprice != null)
+            {
+                drD["BalancePrice"] = Cgprice.BuPrice;
+                drD["LoadinPrice"] = Cgprice.BuPrice;
+            }
             // Discount is the load-in price over _DpPrice, so 60 over 100 gives 0.6. A zero
             // _DpPrice yields 0 instead of dividing by zero.
             drD["Discount"] = this._DpPrice == 0 ? 0 : GenericObject.ConvertToDecimal(drD["LoadinPrice"]) / this._DpPrice;

@@ -119,6 +119,15 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
                 Assert.Contains("1001011", File.ReadAllText(Directory.GetFiles(Path.Combine(pos.Dir, "print")).Single()));
                 Assert.Equal(1, new CheckBusiness().GetToDealCheckList("A001").Rows.Count);
                 Assert.Empty(pos.Server("ShopSales").Rows);
+                // An answer that breaks off mid-upload is shown, and the next upload runs.
+                string broken = Path.Combine(server, "PosBalance.xml");
+                File.WriteAllText(broken, "<PosBalance>");
+                Regent.Generic.ServerStore.Folder = server;
+                Pos.ExpectMessage();
+                pos.Button("Upload");
+                File.Delete(broken);
+                Regent.Generic.ServerStore.Folder = server;
+                Assert.Empty(pos.Server("ShopSales").Rows);
                 Pos.ExpectMessage();
                 pos.Button("Upload");
                 pos.AllAnswered();

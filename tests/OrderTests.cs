@@ -1,7 +1,10 @@
+using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Views.Grid;
+using Regent.Generic;
 using Regent.PosOne;
 using Regent.Windows;
 using Xunit;
@@ -53,12 +56,20 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
                     Assert.True(((Control)Pos.Field(f, "btnOrder")).Enabled);
                     Pos.Press(f, "btnOrder");
                 });
-                Pos.Expect<FormCreateOrder>(f => { ((Control)Pos.Field(f, "txtQuantity")).Text = "3"; Pos.Press(f, "btnOK"); });
+                Pos.Expect<FormCreateOrder>(f =>
+                {
+                    // A lone minus sign, which the mask lets in, is refused.
+                    ((Control)Pos.Field(f, "txtQuantity")).Text = "-";
+                    Pos.Press(f, "btnOK");
+                    ((Control)Pos.Field(f, "txtQuantity")).Text = "3";
+                    Pos.Press(f, "btnOK");
+                });
+                Pos.ExpectMessage();
                 Pos.ExpectMessage();
                 pos.Scan("1003011");
                 pos.AllAnswered();
                 DataRow order = pos.Server("ShopOrders").Rows.Cast<DataRow>().Single();
-                Assert.Equal("开单成功（单号：" + order["Order_No"] + ")", Pos.LastMessage);
+                Assert.Equal(new[] { "请输入数量", "开单成功（单号：" + order["Order_No"] + ")" }, Pos.Messages);
                 Assert.Equal(3, pos.Server("ShopOrdersDetail").Rows[0]["Quantity"]);
                 Assert.Equal(3m, pos.Cell(0, "Quantity"));
             }
@@ -69,16 +80,26 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
         {
             using (Pos pos = new Pos())
             {
+                // G1003 has no buy price for this shop: the requests go without one.
+                pos.Set("CustomerGoodsPrice", "Goods_No", "G1003", "BuPrice", DBNull.Value);
+                string server = ServerStore.Folder, unreachable = Path.Combine(pos.Dir, "unreachable"), noServer = "无法连接服务器（" + unreachable + "）";
+                // A request the server can't take is shown and the dialog stays open.
                 Pos.Expect<PosStockDistributed>(f =>
                 {
                     Pos.EditCell(Shops(f), 0, "IsSelect", true);
                     Pos.EditCell(Shops(f), 1, "IsSelect", true);
+                    ServerStore.Folder = unreachable;
+                    Pos.Press(f, "btnAllocation");
+                    ServerStore.Folder = server;
                     Pos.Press(f, "btnAllocation");
                 });
                 Pos.ExpectMessage();
+                Pos.ExpectMessage();
                 pos.Scan("1003021");
                 pos.AllAnswered();
-                Assert.Equal(new[] { "A002", "B001" }, pos.Server("ShopApplyOut").Rows.Cast<DataRow>().Select(r => r["ToutShop"].ToString()).OrderBy(x => x));
+                string[] requests = pos.Server("ShopApplyOut").Rows.Cast<DataRow>().Select(r => r["Apply_No"].ToString()).ToArray();
+                Assert.Equal(new[] { noServer, "开单成功（单号：" + string.Join(",", requests) + ")" }, Pos.Messages);
+                Assert.Equal(new[] { "A002", "B001" }, pos.Server("ShopApplyOut").Rows.Cast<DataRow>().Select(r => r["ToutShop"].ToString()));
                 Assert.True(pos.Console.IsDisposed);
                 Assert.Single(Application.OpenForms.OfType<MainConsole>());
             }

@@ -79,13 +79,21 @@ namespace Dorvitec.PosQuickSpeakFor.Tests
                 pos.Scan("1001014");
                 pos.CheckoutOffline();
                 pos.SaleType("销售");
-                pos.Scan("1001014");
+                // Usable 2, one unuploaded: the bill takes the one left, the scanned unit counting too.
                 pos.Scan("1001014");
                 Pos.ExpectMessage();
                 pos.Scan("1001014");
+                Assert.Equal("不允许负库存，可用库存：2 本单数量：1", Pos.LastMessage);
+                // The same by goods number, colour, length and size.
+                pos.Key(Keys.F11);
+                Pos.ExpectMessage();
+                pos.Enter("txtGoodsID", "G1001");
+                pos.Enter("comColor", "01：黑色");
+                pos.Enter("comLong", "00");
+                pos.Enter("comSize", "XL");
                 pos.AllAnswered();
-                Assert.Equal(2, pos.Lines.Rows.Count);
-                Assert.Equal("不允许负库存，可用库存：2 本单数量：2", Pos.LastMessage);
+                Assert.Equal(1, pos.Lines.Rows.Count);
+                Assert.Equal("不允许负库存，可用库存：2 本单数量：1", Pos.LastMessage);
             }
         }
 

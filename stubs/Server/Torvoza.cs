@@ -28,17 +28,22 @@ namespace Torvoza.Fgs.Agent
 
     public static class ShopApplyOut
     {
+        /// <summary>Of the last TrSave: 1 saved, -1 refused (ReturnMessage says why).</summary>
+        public static int ReturnID { get; private set; }
+        public static string ReturnMessage { get; private set; } = "";
+
         /// <summary>Saves a transfer request (table 0: ToutShop sends to TinShop; table 1: lines) and returns its
-        /// new number. A request the store can't take throws, with the reason as its message.</summary>
+        /// new number; "" when the store can't take it.</summary>
         public static string TrSave(DataSet data)
         {
-            if (!ServerStore.IsReachable) throw new InvalidOperationException(Db.NoServer);
-            string err = WebServiceRegentModule.Check(data, "TinShop", "ToutShop");
-            if (err != "") throw new InvalidOperationException(err);
+            ReturnMessage = ServerStore.IsReachable ? WebServiceRegentModule.Check(data, "TinShop", "ToutShop") : Db.NoServer;
+            ReturnID = ReturnMessage == "" ? 1 : -1;
+            if (ReturnID < 0) return "";
             string no = Db.NextNo("ShopApplyOut", "Apply_No", "DB");
             Db.Append("ShopApplyOut", data.Tables[0], "Apply_No", no);
             Db.Append("ShopApplyOutDetail", data.Tables[1], "Apply_No", no);
-            Db.Commit("ShopApplyOut", "ShopApplyOutDetail");
+            try { Db.Commit("ShopApplyOut", "ShopApplyOutDetail"); }
+            catch (Exception ex) { ReturnID = -1; ReturnMessage = ex.Message; return ""; }
             return no;
         }
     }
