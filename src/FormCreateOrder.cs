@@ -341,7 +341,7 @@ namespace Dorvitec.PosQuickSpeakFor
 		/// Fills the read-only item fields from the constructor values. For transfer types it also
 		/// pre-fills the remark and proposes TinQuantity as the quantity.
 		/// </summary>
-		private void FormVipSimple_Load(object sender, EventArgs e)
+		private void FormCreateOrder_Load(object sender, EventArgs e)
 		{
 			this.txtColor.Text = _ColorID;
 			this.txtDpPrice.Text = _DpPrice.ToString();
@@ -386,7 +386,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			_PrevControl = ((FormDialogRegent)this).ActiveControl;
 		}
 
-		private void PosCheckWork_FormClosed(object sender, FormClosedEventArgs e)
+		private void FormCreateOrder_FormClosed(object sender, FormClosedEventArgs e)
 		{
 			// The keyboard is a separate top-most window, so it is closed here to keep it from
 			// outliving the dialog.
@@ -690,8 +690,8 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.MinimizeBox = false;
 			this.Name = "FormCreateOrder";
 			this.Text = "直接补货";
-			this.Load += new EventHandler(this.FormVipSimple_Load);
-			this.FormClosed += new FormClosedEventHandler(this.PosCheckWork_FormClosed);
+			this.Load += new EventHandler(this.FormCreateOrder_Load);
+			this.FormClosed += new FormClosedEventHandler(this.FormCreateOrder_FormClosed);
 			((System.ComponentModel.ISupportInitialize)(this.panelRegent1)).EndInit();
 			this.panelRegent1.ResumeLayout(false);
 			this.panelRegent1.PerformLayout();

@@ -57,7 +57,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     }
                     else if (result == DialogResult.No)
                     {
-                        CloreControl();
+                        ClearControl();
                         this.MainConsole.Close();
                         Regent.Generic.EventManager.OnOpenFormByTreeNodeTextEvent(PosQuickSpeakFor.ModuleName, false);
                         return;
@@ -227,7 +227,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // The focus moves to the new last row so the next edit or cancel acts on it.
                 this.gridView1.FocusedRowHandle = SaleTable.Rows.Count - 1;
                 this.gridView1.BestFitColumns();
-                CloreControl();
+                ClearControl();
             }
             else
             {
@@ -242,7 +242,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// <summary>
         /// 清空数据
         /// </summary>
-        private void CloreControl()
+        private void ClearControl()
         {
             this.txtBarCode.Text = "";
             this.txtGoodsID.Text = "";
@@ -254,7 +254,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// <summary>
         /// 页面清空
         /// </summary>
-        private void NeswControl()
+        private void NewControl()
         {
             this.txtBarCode.Text = "";
             this.lblBuisnessMan.Text = "";
@@ -399,21 +399,21 @@ namespace Dorvitec.PosQuickSpeakFor
         /// <summary>
         /// 全单据赋点头人值
         /// </summary>
-        private void SetgridView(string sBuisnessMan, string RowsColle)
+        private void SetgridView(string sBuisnessMan, string rowNumber)
         {
-            if (RowsColle == "")
+            if (rowNumber == "")
             {
-                for (int printex = 0; printex < this.gridView1.RowCount; printex++)
+                for (int i = 0; i < this.gridView1.RowCount; i++)
                 {
-                    this.gridView1.SetRowCellValue(printex, "BuisnessMan", sBuisnessMan);
+                    this.gridView1.SetRowCellValue(i, "BuisnessMan", sBuisnessMan);
                 }
             }
             else
             {
-                // RowsColle is a 1-based row number from the barcode, so 1 is subtracted. Values
+                // rowNumber is a 1-based row number from the barcode, so 1 is subtracted. Values
                 // above 32767 overflow the 16-bit conversion, and numbers past the last row go to
                 // a handle with no row.
-                this.gridView1.SetRowCellValue(Convert.ToInt16(RowsColle) - 1, "BuisnessMan", sBuisnessMan);
+                this.gridView1.SetRowCellValue(Convert.ToInt16(rowNumber) - 1, "BuisnessMan", sBuisnessMan);
             }
         }
 
@@ -578,7 +578,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         }
                         else
                         {
-                            NeswControl();
+                            NewControl();
                         }
                     }
                 }
@@ -587,7 +587,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     if (System.Windows.Forms.DialogResult.Yes == DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("QuXiaoDan"), GetCaption("NoticeMessage"), System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Asterisk))
                     {
                         Regent.GenericBusiness.Utility.WriteSysLog(this.MainConsole.globalRegent.UserID, ModuleName, "取消单据", "", "");
-                        NeswControl();
+                        NewControl();
                     }
                 }
             }
@@ -611,7 +611,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 this._DiscountInDiscount = DiscountInDiscount;//套装内件自身折扣
                 decimal dRETAIL;//零售价
                 decimal DiscountVip;//按折扣折后价
-                decimal dsa;
+                decimal balancePrice;
 
                 for (int i = 0; i < this.gridView1.RowCount; i++)
                 {
@@ -637,9 +637,9 @@ namespace Dorvitec.PosQuickSpeakFor
                         // zero.
                         this.gridView1.SetRowCellValue(i, "Amount", Math.Round((Convert.ToDecimal(this.gridView1.GetRowCellValue(i, "RetailPriceUP")) * Convert.ToDecimal(this.gridView1.GetRowCellValue(i, "Quantity"))), 2, MidpointRounding.AwayFromZero));
 
-                        dsa = GetBalancePrice(this.gridView1.GetDataRow(i), MainConsole.globalRegent.ShopID, this.gridView1.GetRowCellValue(i, "lSale").ToString().Trim());
-                        dsa = Math.Round(dsa, 2, MidpointRounding.AwayFromZero);
-                        this.gridView1.SetRowCellValue(i, "BalancePrice", dsa);
+                        balancePrice = GetBalancePrice(this.gridView1.GetDataRow(i), MainConsole.globalRegent.ShopID, this.gridView1.GetRowCellValue(i, "lSale").ToString().Trim());
+                        balancePrice = Math.Round(balancePrice, 2, MidpointRounding.AwayFromZero);
+                        this.gridView1.SetRowCellValue(i, "BalancePrice", balancePrice);
                     }
                 }
                 this.lblVIP.Visible = true;
@@ -663,7 +663,7 @@ namespace Dorvitec.PosQuickSpeakFor
             if (Regent.PosOne.HangsListXML.WriteXmlToFile((System.Data.DataTable)this.dataGridViewRegent1.DataSource, NumbID, this.MainConsole.globalRegent.ShopID, this.lblVIPCode, this.Discount, this.txtPosRemark.Text, this.MainConsole.globalRegent.UserID, this.txtTotalAmount.Text.Trim()))
             {
                 DevExpress.XtraEditors.XtraMessageBox.Show(GetCaption("GuaDanCheng"), GetCaption("NoticeMessage"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                NeswControl();
+                NewControl();
             }
             else
             {
@@ -684,14 +684,14 @@ namespace Dorvitec.PosQuickSpeakFor
             // A recalled bill always comes back as a normal sale, whatever type it was parked
             // with.
             this.lablSale.Text = GetCaption("Sale1");
-            int i = 0;
-            for (int printex = 0; printex < ds.Tables[NumbID + "01"].Rows.Count; printex++)
+            int quantity = 0;
+            for (int i = 0; i < ds.Tables[NumbID + "01"].Rows.Count; i++)
             {
                 // A quantity that is empty or not a number throws here, so parked rows must hold
                 // integer quantities.
-                i += Convert.ToInt16(ds.Tables[NumbID + "01"].Rows[printex]["Quantity"].ToString().Trim());
+                quantity += Convert.ToInt16(ds.Tables[NumbID + "01"].Rows[i]["Quantity"].ToString().Trim());
             }
-            this.txtQuantity.Text = i.ToString();
+            this.txtQuantity.Text = quantity.ToString();
             System.Data.DataTable dtcheck = ds.Tables[NumbID + "02"];
             if (dtcheck.Rows[0]["VIP卡号"].ToString().Trim() != "")
             {
@@ -712,7 +712,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// <summary>
         /// 清空为零的选项
         /// </summary>
-        private void ClearZeroQauntity()
+        private void ClearZeroQuantity()
         {
             if (this.dataGridViewRegent1.DataSource != null)
             {

@@ -443,7 +443,7 @@ namespace Dorvitec.PosQuickSpeakFor
                             string GoodsSize = gridView1.GetRowCellValue(row, "GoodsSize").ToString();
                             // The size has to map to a size column for this goods item, and
                             // ReturnID <= 0 means it did not.
-                            string FiledName = regentGeneric.GetSizeFieldName(GoodsSid, GoodsSize);
+                            string FieldName = regentGeneric.GetSizeFieldName(GoodsSid, GoodsSize);
 
                             if (regentGeneric.ReturnID <= 0)
                             {
@@ -457,11 +457,11 @@ namespace Dorvitec.PosQuickSpeakFor
                             // shop, goods, colour, length and size column.
                             if (regentGeneric.GetOptions("IsSaveToTempTable").Trim() == "1")
                             {
-                                Stock = regentModule.GetCustomerStockByGoodsEx(lblShopID.Text, GoodsSid, ColorSid, GoodsLong, FiledName);
+                                Stock = regentModule.GetCustomerStockByGoodsEx(lblShopID.Text, GoodsSid, ColorSid, GoodsLong, FieldName);
                             }
                             else
                             {
-                                Stock = regentModule.GetCustomerStockByGoods(lblShopID.Text, GoodsSid, ColorSid, GoodsLong, FiledName);
+                                Stock = regentModule.GetCustomerStockByGoods(lblShopID.Text, GoodsSid, ColorSid, GoodsLong, FieldName);
                             }
 
 
@@ -727,7 +727,7 @@ namespace Dorvitec.PosQuickSpeakFor
             this.gridView1.PostEditor();
             if (this.gridView1.HasColumnErrors || (this.gridView1.ActiveEditor != null && this.gridView1.ActiveEditor.ErrorText != "")) return;
             //将数量为零的行删除
-            ClearZeroQauntity();
+            ClearZeroQuantity();
 
             if (this.gridView1.RowCount < 1)
             {
@@ -830,7 +830,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     this.Cursor = Cursors.Default;
                     // The thread has already been joined, so this second Join returns at once.
                     th.Join();
-                    NeswControl();
+                    NewControl();
                     //结算完毕后，关闭该销售窗口，打开一张新的销售单
                     this.MainConsole.Close();
                     Regent.Generic.EventManager.OnOpenFormByTreeNodeTextEvent(PosQuickSpeakFor.ModuleName, false);

@@ -456,7 +456,7 @@ namespace Dorvitec.PosQuickSpeakFor
             return DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString();
         }
 
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timerDisplayTime_Tick(object sender, EventArgs e)
         {
             lblNow.Text = getDatetimeNow();
         }
@@ -863,8 +863,7 @@ namespace Dorvitec.PosQuickSpeakFor
         {
             // The button reuses the barcode box's Enter handling by passing a fake Enter key
             // event, so both paths behave the same.
-            KeyEventArgs _KeyESC = new KeyEventArgs(Keys.Enter);
-            this.txtBarCode_KeyDown(null, _KeyESC);
+            this.txtBarCode_KeyDown(null, new KeyEventArgs(Keys.Enter));
         }
 
         private void txtSalesman_Validating(object sender, CancelEventArgs e)

@@ -68,7 +68,7 @@ namespace Dorvitec.PosQuickSpeakFor
             this.lblCtrl0 = new LabelRegent();
             this.lblCtrlM = new LabelRegent();
             this.lblCtrl1 = new LabelRegent();
-            this.lblSetFouceDisPrice = new LabelRegent();
+            this.lblSetFocusDisPrice = new LabelRegent();
             this.lnkKeyboard = new LinkLabel();
             this.lblReportList = new LinkLabel();
             this.lblAdminClose = new LabelRegent();
@@ -357,7 +357,7 @@ namespace Dorvitec.PosQuickSpeakFor
             this.panelRegent3.Controls.Add(this.lblCtrl0);
             this.panelRegent3.Controls.Add(this.lblCtrlM);
             this.panelRegent3.Controls.Add(this.lblCtrl1);
-            this.panelRegent3.Controls.Add(this.lblSetFouceDisPrice);
+            this.panelRegent3.Controls.Add(this.lblSetFocusDisPrice);
             this.panelRegent3.Controls.Add(this.lnkKeyboard);
             this.panelRegent3.Controls.Add(this.lblReportList);
             this.panelRegent3.Controls.Add(this.lblAdminClose);
@@ -433,12 +433,12 @@ namespace Dorvitec.PosQuickSpeakFor
             this.lblCtrl1.Name = "lblCtrl1";
             this.lblCtrl1.Text = "Ctrl+1 货品图片";
             this.lblCtrl1.Click += new System.EventHandler(this.lblCtrl1_Click);
-            // lblSetFouceDisPrice
-            this.lblSetFouceDisPrice.AutoSize = true;
-            this.lblSetFouceDisPrice.Location = new Point(450, 68);
-            this.lblSetFouceDisPrice.Name = "lblSetFouceDisPrice";
-            this.lblSetFouceDisPrice.Text = "输入实卖价";
-            this.lblSetFouceDisPrice.Click += new System.EventHandler(this.lblSetFouceDisPrice_Click);
+            // lblSetFocusDisPrice
+            this.lblSetFocusDisPrice.AutoSize = true;
+            this.lblSetFocusDisPrice.Location = new Point(450, 68);
+            this.lblSetFocusDisPrice.Name = "lblSetFocusDisPrice";
+            this.lblSetFocusDisPrice.Text = "输入实卖价";
+            this.lblSetFocusDisPrice.Click += new System.EventHandler(this.lblSetFocusDisPrice_Click);
             // lnkKeyboard
             this.lnkKeyboard.AutoSize = true;
             this.lnkKeyboard.Location = new Point(560, 68);
@@ -465,7 +465,7 @@ namespace Dorvitec.PosQuickSpeakFor
             // timerDisplayTime
             this.timerDisplayTime.Enabled = true;
             this.timerDisplayTime.Interval = 1000;
-            this.timerDisplayTime.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timerDisplayTime.Tick += new System.EventHandler(this.timerDisplayTime_Tick);
             // timerDownload
             this.timerDownload.Interval = 120000;
             this.timerDownload.Tick += new System.EventHandler(this.timerDownload_Tick);

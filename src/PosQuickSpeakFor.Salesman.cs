@@ -55,7 +55,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void lblSetFouceDisPrice_Click(object sender, EventArgs e)
+        private void lblSetFocusDisPrice_Click(object sender, EventArgs e)
         {
             // With no rows there is no row 0 to focus, so nothing is done.
             if (gridView1.RowCount > 0)

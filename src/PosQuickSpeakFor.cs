@@ -163,7 +163,7 @@ namespace Dorvitec.PosQuickSpeakFor
         private ButtonRegent btnOkGoods;
         private TextBoxRegent txtSalesman;
         private LabelRegent labelRegent3;
-        private LabelRegent lblSetFouceDisPrice;
+        private LabelRegent lblSetFocusDisPrice;
         private System.ComponentModel.IContainer components = null;
         #endregion
 
@@ -480,7 +480,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
         private void BarCodeBind()
         {
-            int flag = 1;
+            int quantity = 1;
             string StockListNo = Guid.NewGuid().ToString();
 
             //如果本地系统报错，有可能已经报离线了，断开后eip已经连接上了，此时设置下就可以继续了
@@ -521,7 +521,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     if (dr == DialogResult.OK)
                     {
                         _DsSpeakFor = psd.ReturnDataSet;
-                        flag = psd.ReturnQuantity;
+                        quantity = psd.ReturnQuantity;
                         this.txtPosRemark.Text = psd.PosRemark;
                     }
                     else if (dr == DialogResult.No)
@@ -588,7 +588,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         // The scan is blocked when bill plus local quantity plus the scanned unit
                         // exceeds usable stock. For example, usable 5 with 3 on the bill and 2
                         // pending gives 5 < 6, so the scan is blocked.
-                        if (usableQty < sumQty+localQty+flag)
+                        if (usableQty < sumQty+localQty+quantity)
                         {
                             msg = this.GetCaption("NotAllowMinusStock") + usableQty + " " + GetCaption("ThisBill") + sumQty;
                         }
@@ -665,9 +665,9 @@ namespace Dorvitec.PosQuickSpeakFor
                 else
                 {
                     row["Discount"] = discount;
-                    // flag is 1 for a normal scan, or the quantity from the order dialog.
-                    row["Quantity"] = flag;
-                    row["Amount"] = Math.Round(GenericObject.ConvertToDecimal(row["RetailPriceUP"]) * flag, 2, MidpointRounding.AwayFromZero);
+                    // The quantity is 1 for a normal scan, or the one from the order dialog.
+                    row["Quantity"] = quantity;
+                    row["Amount"] = Math.Round(GenericObject.ConvertToDecimal(row["RetailPriceUP"]) * quantity, 2, MidpointRounding.AwayFromZero);
                 }
                 row["BuisnessMan"] = this.lblBuisnessMan.Text;
 
@@ -701,7 +701,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 gridView1.BestFitColumns();
 
-                this.CloreControl();
+                this.ClearControl();
             }
             else
             {

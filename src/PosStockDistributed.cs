@@ -26,12 +26,12 @@ namespace Dorvitec.PosQuickSpeakFor
         private GlobalRegent _GlobalRegent;
 
         private WebServiceRegentModule _RegentModule = new WebServiceRegentModule();
-        private DataSet _DsSprakFor;
+        private DataSet _DsSpeakFor;
         /// <summary>
         /// This is the same DataSet the caller passed in, and btnOK_Click appends rows to its
         /// "Customer" and "Warehouse" tables, so the caller sees the added rows in its own object.
         /// </summary>
-        public DataSet ReturnDataSet { get { return _DsSprakFor; } }
+        public DataSet ReturnDataSet { get { return _DsSpeakFor; } }
 
         /// <summary>
         /// Reads back whatever the total box holds, so after btnOrder or btnSell it is the order
@@ -76,12 +76,12 @@ namespace Dorvitec.PosQuickSpeakFor
             this._Size = size;
             this._Barcode = barcode;
             this._GlobalRegent = globalRegent;
-            this._DsSprakFor = dsSpeakFor;
+            this._DsSpeakFor = dsSpeakFor;
             _ID = id;
             _DpPrice = dpPrice;
         }
 
-        private void PosSalesPromotionList_Load(object sender, System.EventArgs e)
+        private void PosStockDistributed_Load(object sender, System.EventArgs e)
         {
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
@@ -127,8 +127,8 @@ namespace Dorvitec.PosQuickSpeakFor
             DataRow rowNew = null;
             bool blHaveRowData = false;
 
-            CustomerDataTable = _DsSprakFor.Tables["Customer"];
-            WarehouseDataTable = _DsSprakFor.Tables["Warehouse"];
+            CustomerDataTable = _DsSpeakFor.Tables["Customer"];
+            WarehouseDataTable = _DsSpeakFor.Tables["Warehouse"];
             // Selected rows are appended in reverse grid order. A row counts as picked if it is
             // checked or has a positive quantity.
             for (int i = customerRows.Rows.Count - 1; i >= 0; i--)
@@ -245,7 +245,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// An ordinal of -1 leaves the new column at the end. DefaultValue applies only to rows
         /// added later, so existing rows are filled by the loop below.
         /// </summary>
-        private void AddDtatTableColumn(DataTable dt, string columnName, Type columnType, object defaultValue, int ordinal)
+        private void AddDataTableColumn(DataTable dt, string columnName, Type columnType, object defaultValue, int ordinal)
         {
             if (!dt.Columns.Contains(columnName))
             {
@@ -276,10 +276,10 @@ namespace Dorvitec.PosQuickSpeakFor
             }
             // IsSelect goes first so the checkbox is the leftmost column, and SelectQuantity is
             // appended last. Both start at false and 0.
-            this.AddDtatTableColumn(ds.Tables[0], "IsSelect", typeof(bool), false, 0);
-            this.AddDtatTableColumn(ds.Tables[0], "SelectQuantity", typeof(int), 0, -1);
-            this.AddDtatTableColumn(ds.Tables[1], "IsSelect", typeof(bool), false, 0);
-            this.AddDtatTableColumn(ds.Tables[1], "SelectQuantity", typeof(int), 0, -1);
+            this.AddDataTableColumn(ds.Tables[0], "IsSelect", typeof(bool), false, 0);
+            this.AddDataTableColumn(ds.Tables[0], "SelectQuantity", typeof(int), 0, -1);
+            this.AddDataTableColumn(ds.Tables[1], "IsSelect", typeof(bool), false, 0);
+            this.AddDataTableColumn(ds.Tables[1], "SelectQuantity", typeof(int), 0, -1);
             return ds;
         }
 
@@ -387,7 +387,7 @@ namespace Dorvitec.PosQuickSpeakFor
         /// 屏幕键盘处理
         /// </summary>
         /// <param name="gv"></param>
-        private void GridViewDobleClick(DevExpress.XtraGrid.Views.Grid.GridView gv)
+        private void GridViewDoubleClick(DevExpress.XtraGrid.Views.Grid.GridView gv)
         {
             // 只有特定模式下打开屏幕键盘
             if (!GlobalRegent.MiteNixMode)
@@ -838,7 +838,7 @@ namespace Dorvitec.PosQuickSpeakFor
             this.LookAndFeel.UseDefaultLookAndFeel = false;
             this.Name = "PosStockDistributed";
             this.Text = "库存分布状况";
-            this.Load += new System.EventHandler(this.PosSalesPromotionList_Load);
+            this.Load += new System.EventHandler(this.PosStockDistributed_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dgCustomerDestributed)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gvCustomerDestributed)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ComPayway)).EndInit();
