@@ -383,7 +383,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			// The active control is recorded while the pointer is over the link, before a click
 			// can move focus to the link. This lets the keyboard type into the field the user was
 			// editing.
-			_PrevControl = ((FormDialogRegent)this).ActiveControl;
+			_PrevControl = this.ActiveControl;
 		}
 
 		private void FormCreateOrder_FormClosed(object sender, FormClosedEventArgs e)

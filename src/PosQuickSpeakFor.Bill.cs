@@ -178,7 +178,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         // The amount is stored as a string with a leading minus, for example price
                         // 88.50 gives "-88.50". It relies on the column type to convert it back to
                         // a number.
-                        dr["Amount"] = "-" + Math.Round((GenericObject.ConvertToDecimal(dr["RetailPriceUP"]) * 1), 2, MidpointRounding.AwayFromZero).ToString();
+                        dr["Amount"] = "-" + Math.Round(GenericObject.ConvertToDecimal(dr["RetailPriceUP"]), 2, MidpointRounding.AwayFromZero).ToString();
                     }
                 }
                 else
@@ -488,7 +488,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 //判断是否需要打印
                 bool blIsPrintSaleBill = true;
-                blIsPrintSaleBill = Convert.ToBoolean(_LocalGeneric.GetValue("PrintSaleBill", ((object)(true))));
+                blIsPrintSaleBill = Convert.ToBoolean(_LocalGeneric.GetValue("PrintSaleBill", true));
 
                 if (blIsPrintSaleBill && blIfPrint)
                 {

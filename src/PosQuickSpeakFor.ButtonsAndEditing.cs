@@ -28,11 +28,9 @@ namespace Dorvitec.PosQuickSpeakFor
             try
             {
                 base.ButtonsClick(button, e);
-                string ButtonName;
-                ButtonName = button.ButtonName;
                 DialogResult rdlt;
 
-                switch (ButtonName)
+                switch (button.ButtonName)
                 {
                     case "Cash":
                         OpenSaveCheck();
@@ -80,11 +78,11 @@ namespace Dorvitec.PosQuickSpeakFor
                             // No and Yes from the clear dialog pass modes 1 and 2 to ClearBind.
                             if (rdlt == DialogResult.No)
                             {
-                                ClearBind(1, null, "", null, null); ;
+                                ClearBind(1, null, "", null, null);
                             }
                             else
                             {
-                                ClearBind(2, null, "", null, null); ;
+                                ClearBind(2, null, "", null, null);
                             }
                         }
                         break;
@@ -188,9 +186,9 @@ namespace Dorvitec.PosQuickSpeakFor
             try
             {
                 int row = this.gridView1.FocusedRowHandle;
-                // -2147483648 is int.MinValue, which the grid uses as an invalid row handle when
-                // no row has focus; without this check the cell reads below would fail.
-                if (row == -2147483648) return;
+                // The grid gives an invalid row handle when no row has focus; without this check
+                // the cell reads below would fail.
+                if (row == GridControl.InvalidRowHandle) return;
                 // strle holds the row's sale type ("lSale") from before the edit, and the branches
                 // below test it next to the value they read again from the row.
                 strle = gridView1.GetRowCellValue(row, "lSale").ToString();
@@ -223,8 +221,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     // Full-width digits typed from an IME are turned into half-width digits before
                     // parsing; a value that cannot be parsed throws and is caught below as an
                     // invalid edit.
-                    decimal valueDiscount = Convert.ToDecimal(GenericObject.ConvertSBCCaseToDBCCase(GenericObject.ConvertToString(e.Value)));
-                    Discount = valueDiscount;
+                    Discount = Convert.ToDecimal(GenericObject.ConvertSBCCaseToDBCCase(GenericObject.ConvertToString(e.Value)));
                     // The discount is rounded to the number of decimal places set in the
                     // "PosDiscountNum" option, and all the checks below use the rounded value.
                     Discount = Convert.ToDecimal(GetDiscountDigitByOptions(Discount));
@@ -428,8 +425,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                         RetailPrice = Convert.ToDecimal(gridView1.GetRowCellValue(row, "RetailPriceUP").ToString());
                         decimal temp = RetailPrice * Quantity;
-                        string a1 = temp.ToString("f2");
-                        gridView1.SetRowCellValue(row, "Amount", a1);//计算金额
+                        gridView1.SetRowCellValue(row, "Amount", temp.ToString("f2"));//计算金额
                     }
                     //团购 销售 内购 赠送 定购 这几种情况时，才会检查库存
                     if (SaleType == "团购" || SaleType == "销售" || SaleType == "内购" || SaleType == "赠送" || SaleType == "定购")
@@ -651,7 +647,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 case "2":
                     // The cast truncates toward zero, so 169.5 gives 170, but a negative price
                     // rounds toward zero.
-                    backValue = (int)(price + Convert.ToDecimal(0.5));
+                    backValue = (int)(price + 0.5m);
                     break;
                 case "3":
                     backValue = Math.Ceiling(price);
@@ -814,7 +810,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // Save runs on its own thread, but Join blocks the UI until it ends, so Baocun is
                 // set before it is read.
                 Thread th = new Thread(new ParameterizedThreadStart(Save));
-                th.Start((object)frmpc);
+                th.Start(frmpc);
                 th.Join();
                 //数据保存不成功
                 if (Baocun == "不成功" || Baocun == "无法连接")

@@ -469,9 +469,9 @@ namespace Dorvitec.PosQuickSpeakFor
             {
                 return;
             }
-            if (((Control)base.MainConsole).ContextMenuStrip != null)
+            if (base.MainConsole.ContextMenuStrip != null)
             {
-                ContextMenuStrip contextMenu = ((Control)base.MainConsole).ContextMenuStrip;
+                ContextMenuStrip contextMenu = base.MainConsole.ContextMenuStrip;
                 contextMenu.Show();
             }
         } 
@@ -519,9 +519,9 @@ namespace Dorvitec.PosQuickSpeakFor
             if (isOffline)
             {
                 //菜单控制。
-                if (((Control)base.MainConsole).ContextMenuStrip != null)
+                if (base.MainConsole.ContextMenuStrip != null)
                 {
-                    ((Control)base.MainConsole).ContextMenuStrip.Enabled = false;
+                    base.MainConsole.ContextMenuStrip.Enabled = false;
                 }
                 lblCtrl1.Enabled = false;
                 lblCtrlM.Enabled = false;
@@ -529,9 +529,9 @@ namespace Dorvitec.PosQuickSpeakFor
             else
             {
                 //菜单控制。
-                if (((Control)base.MainConsole).ContextMenuStrip != null)
+                if (base.MainConsole.ContextMenuStrip != null)
                 {
-                    ((Control)base.MainConsole).ContextMenuStrip.Enabled = true;
+                    base.MainConsole.ContextMenuStrip.Enabled = true;
                 }
                 lblCtrl1.Enabled = true;
                 lblCtrlM.Enabled = true;
@@ -620,9 +620,7 @@ namespace Dorvitec.PosQuickSpeakFor
         #region 销售上传
         private string GetLatestCheckID(DateTime checkDate)
         {
-            string CheckIDStr = "";
-            CheckIDStr = _LocalCheck.GetMaxCheckId(base.MainConsole.globalRegent.ShopID, base.MainConsole.globalRegent.Machine, checkDate);
-            return CheckIDStr;
+            return _LocalCheck.GetMaxCheckId(base.MainConsole.globalRegent.ShopID, base.MainConsole.globalRegent.Machine, checkDate);
         }
 
         private void timerUpLoad_Tick(object sender, EventArgs e)

@@ -612,7 +612,6 @@ namespace Dorvitec.PosQuickSpeakFor
                         this.txtBarCode.Focus();
                         this.txtGoodsID.Text = "";
                         this.comColor.Text = "";
-                        this.comColor.Text = "";
                         this.comLong.Text = "";
                         this.comSize.Text = "";
                         this.btnOkBarcode.Visible = true;
@@ -634,7 +633,6 @@ namespace Dorvitec.PosQuickSpeakFor
 
                         this.txtGoodsID.Focus();
                         this.txtGoodsID.Text = "";
-                        this.comColor.Text = "";
                         this.comColor.Text = "";
                         this.comLong.Text = "";
                         this.comSize.Text = "";
@@ -706,25 +704,25 @@ namespace Dorvitec.PosQuickSpeakFor
             this.props = regentGeneric.GetLocaleString("Pos", this.MainConsole.globalRegent.LanguageID);
             foreach (Regent.Generic.WsRegentGeneric.Property prop in this.props)
             {
-                if ((prop.key).ToString() == "labelDorvitec1") this.labelRegent1.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec2") this.labelRegent2.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec5") this.labelRegent5.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec7") this.labelRegent7.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec9") this.labelRegent9.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec11") this.labelRegent11.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec12") this.labelRegent12.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec13") this.labelRegent13.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec15") this.labelRegent15.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec16") this.labelRegent16.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec17") this.labelRegent17.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labelDorvitec18") this.labelRegent18.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "lblVIP") this.lblVIP.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "labFkes") this.labFkes.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "Ctrl0") this.lblCtrl0.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "CtrlM") this.lblCtrlM.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "RePrint") this.labelRegent8.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "lblPosRemark") this.lblPosRemark.Text = (prop.value).ToString();
-                if ((prop.key).ToString() == "lblManualIDCaption") this.lblManualIDCaption.Text = (prop.value).ToString();
+                if (prop.key == "labelDorvitec1") this.labelRegent1.Text = prop.value;
+                if (prop.key == "labelDorvitec2") this.labelRegent2.Text = prop.value;
+                if (prop.key == "labelDorvitec5") this.labelRegent5.Text = prop.value;
+                if (prop.key == "labelDorvitec7") this.labelRegent7.Text = prop.value;
+                if (prop.key == "labelDorvitec9") this.labelRegent9.Text = prop.value;
+                if (prop.key == "labelDorvitec11") this.labelRegent11.Text = prop.value;
+                if (prop.key == "labelDorvitec12") this.labelRegent12.Text = prop.value;
+                if (prop.key == "labelDorvitec13") this.labelRegent13.Text = prop.value;
+                if (prop.key == "labelDorvitec15") this.labelRegent15.Text = prop.value;
+                if (prop.key == "labelDorvitec16") this.labelRegent16.Text = prop.value;
+                if (prop.key == "labelDorvitec17") this.labelRegent17.Text = prop.value;
+                if (prop.key == "labelDorvitec18") this.labelRegent18.Text = prop.value;
+                if (prop.key == "lblVIP") this.lblVIP.Text = prop.value;
+                if (prop.key == "labFkes") this.labFkes.Text = prop.value;
+                if (prop.key == "Ctrl0") this.lblCtrl0.Text = prop.value;
+                if (prop.key == "CtrlM") this.lblCtrlM.Text = prop.value;
+                if (prop.key == "RePrint") this.labelRegent8.Text = prop.value;
+                if (prop.key == "lblPosRemark") this.lblPosRemark.Text = prop.value;
+                if (prop.key == "lblManualIDCaption") this.lblManualIDCaption.Text = prop.value;
             }
         }
 

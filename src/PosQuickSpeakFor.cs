@@ -658,7 +658,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     else
                     {
                         row["Discount"] = discount;
-                        row["Amount"] = "-" + (Math.Round(GenericObject.ConvertToDecimal(row["RetailPriceUP"]) * 1, 2, MidpointRounding.AwayFromZero).ToString());
+                        row["Amount"] = "-" + (Math.Round(GenericObject.ConvertToDecimal(row["RetailPriceUP"]), 2, MidpointRounding.AwayFromZero).ToString());
                     }
 
                 }
