@@ -38,10 +38,10 @@ namespace Dorvitec.PosQuickSpeakFor
 		private ButtonRegent btnOK;
 		private LinkLabel lnkKeyboard;
 		private TextBoxRegent txtDpPrice;
-		private LabelRegent labName;
+		private LabelRegent labDpPrice;
 		private TextBoxRegent txtQuantity;
-		private LabelRegent labMobileTel;
-		private LabelRegent labBirthDate;
+		private LabelRegent labQuantity;
+		private LabelRegent labAmount;
 		private TextBoxRegent txtGoodsNo;
 		private LabelRegent labelRegent1;
 		private TextBoxRegent txtColor;
@@ -418,7 +418,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.panelRegent1 = new PanelRegent();
 			this.txtRemark = new MemoEditRegent();
 			this.labelRegent4 = new LabelRegent();
-			this.labBirthDate = new LabelRegent();
+			this.labAmount = new LabelRegent();
 			this.txtColor = new TextBoxRegent();
 			this.txtLong = new TextBoxRegent();
 			this.labelRegent5 = new LabelRegent();
@@ -426,12 +426,12 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.labelRegent3 = new LabelRegent();
 			this.txtQuantity = new TextBoxRegent();
 			this.labelRegent2 = new LabelRegent();
-			this.labMobileTel = new LabelRegent();
+			this.labQuantity = new LabelRegent();
 			this.txtGoodsNo = new TextBoxRegent();
 			this.labelRegent1 = new LabelRegent();
 			this.txtAmount = new TextBoxRegent();
 			this.txtDpPrice = new TextBoxRegent();
-			this.labName = new LabelRegent();
+			this.labDpPrice = new LabelRegent();
 			this.btnOK = new ButtonRegent();
 			((System.ComponentModel.ISupportInitialize)(this.panelRegent1)).BeginInit();
 			this.panelRegent1.SuspendLayout();
@@ -480,7 +480,7 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.panelRegent1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.panelRegent1.Controls.Add(this.txtRemark);
 			this.panelRegent1.Controls.Add(this.labelRegent4);
-			this.panelRegent1.Controls.Add(this.labBirthDate);
+			this.panelRegent1.Controls.Add(this.labAmount);
 			this.panelRegent1.Controls.Add(this.txtColor);
 			this.panelRegent1.Controls.Add(this.txtLong);
 			this.panelRegent1.Controls.Add(this.labelRegent5);
@@ -488,12 +488,12 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.panelRegent1.Controls.Add(this.labelRegent3);
 			this.panelRegent1.Controls.Add(this.txtQuantity);
 			this.panelRegent1.Controls.Add(this.labelRegent2);
-			this.panelRegent1.Controls.Add(this.labMobileTel);
+			this.panelRegent1.Controls.Add(this.labQuantity);
 			this.panelRegent1.Controls.Add(this.txtGoodsNo);
 			this.panelRegent1.Controls.Add(this.labelRegent1);
 			this.panelRegent1.Controls.Add(this.txtAmount);
 			this.panelRegent1.Controls.Add(this.txtDpPrice);
-			this.panelRegent1.Controls.Add(this.labName);
+			this.panelRegent1.Controls.Add(this.labDpPrice);
 			this.panelRegent1.Location = new Point(1, 1);
 			this.panelRegent1.Margin = new Padding(1);
 			this.panelRegent1.Name = "panelRegent1";
@@ -517,15 +517,15 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.labelRegent4.TabIndex = 60;
 			this.labelRegent4.Text = "备注：";
 			// 
-			// labBirthDate
+			// labAmount
 			// 
-			this.labBirthDate.AutoSize = true;
-			this.labBirthDate.BackColor = Color.Transparent;
-			this.labBirthDate.Location = new Point(28, 71);
-			this.labBirthDate.Name = "labBirthDate";
-			this.labBirthDate.Size = new Size(43, 14);
-			this.labBirthDate.TabIndex = 60;
-			this.labBirthDate.Text = "金额：";
+			this.labAmount.AutoSize = true;
+			this.labAmount.BackColor = Color.Transparent;
+			this.labAmount.Location = new Point(28, 71);
+			this.labAmount.Name = "labAmount";
+			this.labAmount.Size = new Size(43, 14);
+			this.labAmount.TabIndex = 60;
+			this.labAmount.Text = "金额：";
 			// 
 			// txtColor
 			// 
@@ -603,15 +603,15 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.labelRegent2.TabIndex = 56;
 			this.labelRegent2.Text = "颜色：";
 			// 
-			// labMobileTel
+			// labQuantity
 			// 
-			this.labMobileTel.AutoSize = true;
-			this.labMobileTel.BackColor = Color.Transparent;
-			this.labMobileTel.Location = new Point(457, 40);
-			this.labMobileTel.Name = "labMobileTel";
-			this.labMobileTel.Size = new Size(43, 14);
-			this.labMobileTel.TabIndex = 57;
-			this.labMobileTel.Text = "数量：";
+			this.labQuantity.AutoSize = true;
+			this.labQuantity.BackColor = Color.Transparent;
+			this.labQuantity.Location = new Point(457, 40);
+			this.labQuantity.Name = "labQuantity";
+			this.labQuantity.Size = new Size(43, 14);
+			this.labQuantity.TabIndex = 57;
+			this.labQuantity.Text = "数量：";
 			// 
 			// txtGoodsNo
 			// 
@@ -651,16 +651,16 @@ namespace Dorvitec.PosQuickSpeakFor
 			this.txtDpPrice.Size = new Size(117, 21);
 			this.txtDpPrice.TabIndex = 1;
 			// 
-			// labName
+			// labDpPrice
 			// 
-			this.labName.AutoSize = true;
-			this.labName.BackColor = Color.Transparent;
-			this.labName.ForeColor = Color.Black;
-			this.labName.Location = new Point(227, 40);
-			this.labName.Name = "labName";
-			this.labName.Size = new Size(55, 14);
-			this.labName.TabIndex = 29;
-			this.labName.Text = "吊牌价：";
+			this.labDpPrice.AutoSize = true;
+			this.labDpPrice.BackColor = Color.Transparent;
+			this.labDpPrice.ForeColor = Color.Black;
+			this.labDpPrice.Location = new Point(227, 40);
+			this.labDpPrice.Name = "labDpPrice";
+			this.labDpPrice.Size = new Size(55, 14);
+			this.labDpPrice.TabIndex = 29;
+			this.labDpPrice.Text = "吊牌价：";
 			// 
 			// btnOK
 			// 
