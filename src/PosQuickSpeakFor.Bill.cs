@@ -133,7 +133,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 dr["ID"] = strID;
                 dr["lSale"] = this.lablSale.Text.ToString().Trim();
-                strle = this.lablSale.Text.ToString().Trim();
+                curSaleType = this.lablSale.Text.ToString().Trim();
                 dr["GoodsId"] = gg.GoodsId.ToString().Trim();
                 dr["GoodsName"] = gg.GoodsName.ToString().Trim();
                 dr["ColorId"] = colorstr[0];
@@ -146,27 +146,27 @@ namespace Dorvitec.PosQuickSpeakFor
                 decimal dDiscount = GetVipDiscount(dr);
 
                 //团购时使用整单折扣
-                if (this.strle == "团购" && (this._NewDiscountOfWhole != -1)) dDiscount = this._NewDiscountOfWhole;
+                if (this.curSaleType == "团购" && (this._NewDiscountOfWhole != -1)) dDiscount = this._NewDiscountOfWhole;
 
                 // The discounted price is computed before the sale-type branches. Gift and
                 // gift-return lines then set it back to zero.
                 dr["RetailPriceUP"] = GetDiscountPriceByOptions(gg.RetailPrice * dDiscount);
                 // A gift line is always quantity 1 at zero price and zero amount, and the quantity
                 // from any distribution dialog is ignored.
-                if (this.strle == "赠送")
+                if (this.curSaleType == "赠送")
                 {
                     dr["Quantity"] = 1;
                     dr["Discount"] = 0;
                     dr["RetailPriceUP"] = 0;
                     dr["Amount"] = 0;
                 }
-                else if (IsReturnGood(this.strle))
+                else if (IsReturnGood(this.curSaleType))
                 {
                     // Return lines are entered as quantity -1, so the totals below drop by one
                     // item and by the line amount.
                     dr["Quantity"] = -1;
 
-                    if (this.strle == "赠送退货")
+                    if (this.curSaleType == "赠送退货")
                     {
                         dr["Discount"] = 0;
                         dr["RetailPriceUP"] = 0;
@@ -196,7 +196,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 dr["MarketPlaceDiscount"] = GetMarketPlaceDiscount(sID, shopid, gg.Reserve1, gg.Brand);
                 // The balance price is computed after discount, price and amount are set on the
                 // row, since it reads the row.
-                dr["BalancePrice"] = GetBalancePrice(dr, MainConsole.globalRegent.ShopID, this.strle);
+                dr["BalancePrice"] = GetBalancePrice(dr, MainConsole.globalRegent.ShopID, this.curSaleType);
 
                 SaleTable.Rows.Add(dr);
 

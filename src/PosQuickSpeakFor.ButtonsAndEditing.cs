@@ -189,9 +189,9 @@ namespace Dorvitec.PosQuickSpeakFor
                 // The grid gives an invalid row handle when no row has focus; without this check
                 // the cell reads below would fail.
                 if (row == GridControl.InvalidRowHandle) return;
-                // strle holds the row's sale type ("lSale") from before the edit, and the branches
-                // below test it next to the value they read again from the row.
-                strle = gridView1.GetRowCellValue(row, "lSale").ToString();
+                // curSaleType holds the row's sale type ("lSale") from before the edit, and the
+                // branches below test it next to the value they read again from the row.
+                curSaleType = gridView1.GetRowCellValue(row, "lSale").ToString();
                 if (gridView1.FocusedColumn.FieldName == "BuisnessMan")
                 {
                     if (gridView1.EditingValue.ToString().Trim() != "")
@@ -228,13 +228,13 @@ namespace Dorvitec.PosQuickSpeakFor
                     e.Value = Discount;
                     // Gift lines and gift returns keep a fixed price, so a discount change on them
                     // is always refused.
-                    if (strle == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送退货")//如果是赠送，则不能改折扣
+                    if (curSaleType == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送退货")//如果是赠送，则不能改折扣
                     {
                         e.ErrorText = GetCaption("NoisDiscount");
                         e.Valid = false;
                         return;
                     }
-                    else if (!IsReturnGood(strle) && strle != "团购")
+                    else if (!IsReturnGood(curSaleType) && curSaleType != "团购")
                     {
                         if (regentGeneric.GetOptions("DiscountPriceNotGtDpPrice") == "1")
                         {
@@ -317,7 +317,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     // accepted edit stores the rounded price.
                     e.Value = value;
 
-                    if (strle == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送退货")//如果是赠送，则不能改折扣
+                    if (curSaleType == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送" || gridView1.GetRowCellValue(row, "lSale").ToString().Trim() == "赠送退货")//如果是赠送，则不能改折扣
                     {
                         e.ErrorText = GetCaption("NoisShiMaiJia");
                         e.Valid = false;
@@ -334,7 +334,7 @@ namespace Dorvitec.PosQuickSpeakFor
                         return;
                     }
 
-                    if (!IsReturnGood(strle) && strle != "团购")
+                    if (!IsReturnGood(curSaleType) && curSaleType != "团购")
                     {
                         if (valueUnitPrice == 0)
                         {
@@ -411,7 +411,7 @@ namespace Dorvitec.PosQuickSpeakFor
                     }
                     // This condition is false only when both the old and the current sale type are
                     // gift, so gift lines skip the sign check and the amount update.
-                    if (strle != "赠送" || SaleType != "赠送")
+                    if (curSaleType != "赠送" || SaleType != "赠送")
                     {
                         // Sale types that sell goods need a quantity of 0 or more, and return
                         // types need 0 or less.

@@ -504,7 +504,7 @@ namespace Dorvitec.PosQuickSpeakFor
             }
 
             obj = (SaleObject)this._SaleStatusList[nextIndex];
-            strle = obj.SaleType;
+            curSaleType = obj.SaleType;
             this.lablSale.Text = obj.SaleTypeName;
             this.dataGridViewRegent1.LookAndFeel.SkinName = obj.GridStyle;
         }

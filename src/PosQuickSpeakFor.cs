@@ -47,7 +47,7 @@ namespace Dorvitec.PosQuickSpeakFor
         private string PosPrintView;
         private Form _MdiParent;
         private const string ModuleName = "POS";
-        string strle = "销售";
+        string curSaleType = "销售";
 
         /// <summary>
         /// 会员卡信息
@@ -611,7 +611,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // unallocated part apart from other lines.
                 row["ID"] = StockListNo; //用于定购时拆分未配部分的区分
                 row["lSale"] = this.lablSale.Text.ToString().Trim();
-                strle = this.lablSale.Text.ToString().Trim();
+                curSaleType = this.lablSale.Text.ToString().Trim();
 
                 row["Barcode"] = goodsObj.Barcode.ToString().Trim();
                 row["GoodsId"] = goodsObj.GoodsId.ToString().Trim();
@@ -628,7 +628,7 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 // For group purchases, a whole-bill discount once set (not -1) replaces the VIP
                 // discount on every new line.
-                if (strle == "团购" && _NewDiscountOfWhole != -1)
+                if (curSaleType == "团购" && _NewDiscountOfWhole != -1)
                     discount = _NewDiscountOfWhole;
 
                 // This is the discounted unit price, rounded by the price options, e.g. 199.00 ×
@@ -637,19 +637,19 @@ namespace Dorvitec.PosQuickSpeakFor
 
                 // A gift is always one unit with zero discount, price and amount, whatever
                 // discount was found.
-                if (strle == "赠送")
+                if (curSaleType == "赠送")
                 {
                     row["Quantity"] = 1;
                     row["Discount"] = 0;
                     row["RetailPriceUP"] = 0;
                     row["Amount"] = 0;
                 }
-                else if (IsReturnGood(strle))
+                else if (IsReturnGood(curSaleType))
                 {
                     // Returns are always -1 units. The amount is stored as a negative number built
                     // from the discounted price, e.g. "-179.10".
                     row["Quantity"] = -1;
-                    if (strle == "赠送退货")
+                    if (curSaleType == "赠送退货")
                     {
                         row["Discount"] = 0;
                         row["RetailPriceUP"] = 0;
@@ -679,7 +679,7 @@ namespace Dorvitec.PosQuickSpeakFor
                 // method.
                 row["MarketPlaceDiscount"] = GetMarketPlaceDiscount(goodsNo, shopID, goodsObj.Reserve1, goodsObj.Brand);
                 //获取实际结算价
-                row["BalancePrice"] = GetBalancePrice(row, MainConsole.globalRegent.ShopID,strle);
+                row["BalancePrice"] = GetBalancePrice(row, MainConsole.globalRegent.ShopID,curSaleType);
 
                 SaleTable.Rows.Add(row);
                 dataGridViewRegent1.DataSource = SaleTable;
